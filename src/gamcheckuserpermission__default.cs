@@ -16,6 +16,16 @@ namespace GeneXus.Security.API
    /// </summary>
    public class gamcheckuserpermission__default : DataStoreHelperBase, IDataStoreHelper
    {
+      public ICursor[] getCursors( )
+      {
+         cursorDefinitions();
+         return new Cursor[] {
+          new ForEachCursor(def[0])
+         ,new ForEachCursor(def[1])
+         ,new ForEachCursor(def[2])
+       };
+      }
+
       /// <summary>
       /// Static and built once, so every instance shares the same cursor definitions.
       /// </summary>

@@ -40,6 +40,23 @@ namespace GeneXus.Security.API
 		/// Built once and shared across instances because it is static; the null check in
 		/// cursorDefinitions is the only guard against rebuilding it.
 		/// </summary>
+		public ICursor[] getCursors( )
+		{
+			cursorDefinitions();
+			return new Cursor[] {
+			 new UpdateCursor(def[0])
+			,new UpdateCursor(def[1])
+			,new UpdateCursor(def[2])
+			,new ForEachCursor(def[3])
+			,new UpdateCursor(def[4])
+			,new UpdateCursor(def[5])
+			,new UpdateCursor(def[6])
+			,new UpdateCursor(def[7])
+			,new UpdateCursor(def[8])
+			,new UpdateCursor(def[9])
+		  };
+		}
+
 		private static CursorDef[] def;
 		private void cursorDefinitions( )
 		{

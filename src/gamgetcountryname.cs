@@ -152,6 +152,14 @@ namespace GeneXus.Security.API
 
 	public class gamgetcountryname__default : DataStoreHelperBase, IDataStoreHelper
 	{
+		public ICursor[] getCursors( )
+		{
+			cursorDefinitions();
+			return new Cursor[] {
+			 new ForEachCursor(def[0])
+		  };
+		}
+
 		private static CursorDef[] def;
 		private void cursorDefinitions( )
 		{
