@@ -331,6 +331,14 @@ public gamvaliduserrepositoryaccess__default(
   base.setParameters(cursor, rslt,parms);
  }
 
+		public ICursor[] getCursors( )
+		{
+			cursorDefinitions();
+			return new Cursor[] {
+			 new ForEachCursor(def[0])
+		  };
+		}
+
 		private static CursorDef[] def;
 }
 

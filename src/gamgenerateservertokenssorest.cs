@@ -1,0 +1,51 @@
+using System;
+using GeneXus.Application;
+using GeneXus.Procedure;
+using GeneXus.Utils;
+namespace GeneXus.Security.API
+{
+	/// <summary>
+	/// Composes the server-side part of an SSO-REST token for a repository and a client id.
+	/// An SSO-REST token is written "<session token>!SSOREST!<repository GUID>!<client id>";
+	/// the server-side part alone is "SSOREST!<repository GUID>!<client id>".
+	/// </summary>
+	public class gamgenerateservertokenssorest : GXProcedure
+	{
+		public gamgenerateservertokenssorest( IGxContext context )
+		{
+			this.context = context;
+			IsMain = false;
+		}
+
+		public void execute( SdtCacheRepository aP0_CacheRepository ,
+							 SdtGAMGenerateSSORestToken_SDT aP1_GAMGenerateSSORestToken_SDT ,
+							 out string aP2_TokenSSORest )
+		{
+			this.AV9GAMGenerateSSORestToken_SDT = aP1_GAMGenerateSSORestToken_SDT;
+			initialize();
+			executePrivate();
+			aP2_TokenSSORest=this.AV10TokenSSORest;
+		}
+
+		void executePrivate( )
+		{
+			AV10TokenSSORest = "SSOREST!"+StringUtil.Trim( AV9GAMGenerateSSORestToken_SDT.gxTpr_Repositoryssorest)+"!"+StringUtil.Trim( AV9GAMGenerateSSORestToken_SDT.gxTpr_Clientidssorest);
+			cleanup();
+		}
+
+		public override void cleanup( )
+		{
+			ExitApp();
+		}
+
+		public override void initialize( )
+		{
+			AV10TokenSSORest = "";
+			context.Gx_err = 0;
+		}
+
+		private string AV10TokenSSORest ;
+		private SdtGAMGenerateSSORestToken_SDT AV9GAMGenerateSSORestToken_SDT ;
+	}
+
+}
