@@ -330,6 +330,16 @@ namespace GeneXus.Security.API {
 
    public class gamlogintmpapichild__default : DataStoreHelperBase, IDataStoreHelper
    {
+      public ICursor[] getCursors( )
+      {
+         cursorDefinitions();
+         return new Cursor[] {
+          new UpdateCursor(def[0])
+         ,new ForEachCursor(def[1])
+         ,new UpdateCursor(def[2])
+       };
+      }
+
       private static CursorDef[] def;
       void cursorDefinitions( )
       {
