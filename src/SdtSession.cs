@@ -89,6 +89,7 @@ namespace GeneXus.Security.API
 		public int gxTpr_Id { get; set; }
 		public int gxTpr_Oauthtokenexpire { get; set; }
 		public int gxTpr_Oauthaccesscodeexpire { get; set; }
+		public short gxTpr_Maxloginretries { get; set; }
 	}
 
 	/// <summary>Initial properties carried from a login into its session.</summary>

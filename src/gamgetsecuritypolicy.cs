@@ -41,6 +41,7 @@ namespace GeneXus.Security.API
 				AV10SecurityPolicy.gxTpr_Id = P00SP2_A150SecPolId[0];
 				AV10SecurityPolicy.gxTpr_Oauthtokenexpire = P00SP2_A151SecPolOauthTokenExpire[0];
 				AV10SecurityPolicy.gxTpr_Oauthaccesscodeexpire = P00SP2_A152SecPolOauthAccessCodeExpire[0];
+				AV10SecurityPolicy.gxTpr_Maxloginretries = P00SP2_A153SecPolMaxLoginRetries[0];
 			}
 			pr_default.close(0);
 			cleanup();
@@ -58,10 +59,11 @@ namespace GeneXus.Security.API
 			P00SP2_A150SecPolId = new int[1] ;
 			P00SP2_A151SecPolOauthTokenExpire = new int[1] ;
 			P00SP2_A152SecPolOauthAccessCodeExpire = new int[1] ;
+			P00SP2_A153SecPolMaxLoginRetries = new short[1] ;
 			pr_default = new DataStoreProvider(context, new gamgetsecuritypolicy__default(),
 				new Object[][] {
 					new Object[] {
-					P00SP2_A150SecPolId, P00SP2_A151SecPolOauthTokenExpire, P00SP2_A152SecPolOauthAccessCodeExpire
+					P00SP2_A150SecPolId, P00SP2_A151SecPolOauthTokenExpire, P00SP2_A152SecPolOauthAccessCodeExpire, P00SP2_A153SecPolMaxLoginRetries
 					}
 				}
 			);
@@ -73,6 +75,7 @@ namespace GeneXus.Security.API
 		private int[] P00SP2_A150SecPolId ;
 		private int[] P00SP2_A151SecPolOauthTokenExpire ;
 		private int[] P00SP2_A152SecPolOauthAccessCodeExpire ;
+		private short[] P00SP2_A153SecPolMaxLoginRetries ;
 		private SdtCacheRepository AV8CacheRepository ;
 		private SdtSecurityPolicySDT AV10SecurityPolicy ;
 		private GXBaseCollection<SdtErrorSDT> AV11Errors ;
@@ -100,7 +103,7 @@ namespace GeneXus.Security.API
 				};
 				// A user's policy id of 0 (or no user) falls back to the repository's default policy.
 				def = new CursorDef[] {
-					new CursorDef("P00SP2", "SELECT TOP 1 [SecPolId], [SecPolOauthTokenExpire], [SecPolOauthAccessCodeExpire] FROM gam.[SecurityPolicy] WITH (NOLOCK) WHERE [RepId] = @AV8CacheRepository__Id and [SecPolId] = COALESCE(NULLIF((SELECT [SecPolId] FROM gam.[User] WHERE [UserGUID] = @AV9UserGUID), 0), (SELECT [RepDefaultSecPolId] FROM gam.[Repository] WHERE [RepId] = @AV8CacheRepository__Id)) ",false, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,prmP00SP2,1, GxCacheFrequency.OFF,false,true )
+					new CursorDef("P00SP2", "SELECT TOP 1 [SecPolId], [SecPolOauthTokenExpire], [SecPolOauthAccessCodeExpire], [SecPolMaxLoginRetries] FROM gam.[SecurityPolicy] WITH (NOLOCK) WHERE [RepId] = @AV8CacheRepository__Id and [SecPolId] = COALESCE(NULLIF((SELECT [SecPolId] FROM gam.[User] WHERE [UserGUID] = @AV9UserGUID), 0), (SELECT [RepDefaultSecPolId] FROM gam.[Repository] WHERE [RepId] = @AV8CacheRepository__Id)) ",false, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,prmP00SP2,1, GxCacheFrequency.OFF,false,true )
 				};
 			}
 		}
@@ -115,6 +118,7 @@ namespace GeneXus.Security.API
 					((int[]) buf[0])[0] = rslt.getInt(1);
 					((int[]) buf[1])[0] = rslt.getInt(2);
 					((int[]) buf[2])[0] = rslt.getInt(3);
+					((short[]) buf[3])[0] = rslt.getShort(4);
 					return;
 			}
 		}

@@ -17,6 +17,7 @@ namespace GeneXus.Programs.genexussecuritycommon
          [12] = "The user is not active.",
          [13] = "The temporary login data was not found.",
          [18] = "The user is blocked after too many failed login attempts.",
+         [20] = "The user was not found.",
          [23] = "The password has expired.",
          [24] = "The password must be changed.",
          [30] = "The connection name is not valid for this repository.",
