@@ -36,7 +36,7 @@ namespace GeneXus.Security.API
       /// </summary>
       public gamgetauthtypelogouturlgivenauthtypename( )
       {
-         context = new GXApplication.GxContext();
+         context = new GxContext();
          DataStoreUtil.LoadDataStores( context);
          IsMain = true ;
          context.SetDefaultTheme("Modern", false);
@@ -184,7 +184,7 @@ namespace GeneXus.Security.API
 
       public gamuservalidrequireddatarepository( )
       {
-         context = new GXApplication.GxContext();
+         context = new GxContext();
          DataStoreUtil.LoadDataStores( context);
          IsMain = true ;
          context.SetDefaultTheme("Modern", false);
@@ -419,7 +419,7 @@ namespace GeneXus.Security.API
 
       public gamgetrepositoryandsetconnection( )
       {
-         context = new GXApplication.GxContext();
+         context = new GxContext();
          DataStoreUtil.LoadDataStores( context);
          IsMain = true ;
          context.SetDefaultTheme("Modern", false);

@@ -105,10 +105,7 @@ namespace GeneXus.Security.API
          if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV52String)) )
          {
             AV57ConnectionCli.FromJSonString(AV52String, null);
-            // Compares against AV13CacheConnectionCli, not the AV57ConnectionCli just parsed from
-            // the session. At this point AV13 was only constructed in initialize(), so this check
-            // depends on what a fresh SdtCacheConnectionCli holds for its name.
-            if ( StringUtil.StrCmp(StringUtil.Trim( StringUtil.Lower( AV13CacheConnectionCli.gxTpr_Name)), StringUtil.Trim( StringUtil.Lower( AV15ConName))) == 0 )
+            if ( StringUtil.StrCmp(StringUtil.Trim( StringUtil.Lower( AV57ConnectionCli.gxTpr_Name)), StringUtil.Trim( StringUtil.Lower( AV15ConName))) == 0 )
             {
                // Early exit: the requested connection is already the active one, so nothing is
                // reloaded or validated, and isOK is reported true.
@@ -890,55 +887,5 @@ namespace GeneXus.Security.API
       private SdtUserSDT GXt_SdtUserSDT3 ;
       private SdtAPISessionParSDT AV46SessionPar ;
    }
-
-   public class setconnectioninternal__default : DataStoreHelperBase, IDataStoreHelper
-   {
-      public ICursor[] getCursors( )
-      {
-         cursorDefinitions();
-         return new Cursor[] {
-          new ForEachCursor(def[0])
-         ,new ForEachCursor(def[1])
-         ,new ForEachCursor(def[2])
-       };
-     }
-
-     public void getResults( int cursor ,
-                             IFieldGetter rslt ,
-                             Object[] buf )
-     {
-        switch ( cursor )
-        {
-              case 0 :
-                 ((int[]) buf[0])[0] = rslt.getInt(1);
-                 ((string[]) buf[1])[0] = rslt.getString(2, 40);
-                 return;
-              // Column 2 can be NULL, and the wasNull flag is kept in buffer slot 2, which is why
-              // this cursor has five buffers.
-              case 1 :
-                 ((int[]) buf[0])[0] = rslt.getInt(1);
-                 ((string[]) buf[1])[0] = rslt.getString(2, 40);
-                 ((bool[]) buf[2])[0] = rslt.wasNull(2);
-                 ((string[]) buf[3])[0] = rslt.getVarchar(3);
-                 ((string[]) buf[4])[0] = rslt.getString(4, 40);
-                 return;
-              case 2 :
-                 ((int[]) buf[0])[0] = rslt.getInt(1);
-                 ((long[]) buf[1])[0] = rslt.getLong(2);
-                 return;
-        }
-     }
-
-     private CursorDef[] def ;
-
-     protected void cursorDefinitions( )
-     {
-         def = new CursorDef[] {
-       new CursorDef("P00L62", "SELECT [RepId], [UserGUID] FROM [USERREPOSITORY] WITH (FASTFIRSTROW NOLOCK) WHERE ([UserGUID] = @AV44Sessi_T18F18B19C4) AND ([RepId] = @AV14CacheRe_nT18F18B19C4) ORDER BY [UserGUID], [RepId]  OPTION (FAST 1) ",true, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,0,true,false )
-          ,new CursorDef("P00L63", "SELECT [RepId], [UserGUID], [SesToken], [RepGUID] FROM [SESSION] WITH (FASTFIRSTROW NOLOCK) WHERE ([SesToken] = @AV53Token) AND ([UserGUID] = @AV44Sessi_T19F19B20C21) ORDER BY [SesToken], [UserGUID]  OPTION (FAST 1) ",true, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,0,true,false )
-          ,new CursorDef("P00L64", "SELECT [RepId], [AppId] FROM [APPLICATIONREPOSITORY] WITH (FASTFIRSTROW NOLOCK) WHERE ([RepId] = @AV14CacheR_T19F19B23C8) ORDER BY [RepId]  OPTION (FAST 1) ",true, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,0,true,false )
-       };
-    }
- }
 
 }
