@@ -119,7 +119,6 @@ namespace GeneXus.Security.API
 				pr_default.execute(2, new Object[] {AV16Now, P00GS2_A1RepId[0], AV12Session.gxTpr_Token});
 				pr_default.close(2);
 				AV12Session.gxTpr_Lastaccess = AV16Now;
-				context.CommitDataStores("gamgetsessionfromdbandcompletews",pr_default);
 			}
 			if ( AV10Valid.gxTpr_Loaduserroles )
 			{
@@ -139,6 +138,7 @@ namespace GeneXus.Security.API
 			{
 				new gamsavewebsessionsession(context ).execute( AV8CacheRepository, true, AV12Session, out  AV21IgnoredErrors) ;
 			}
+			context.CommitDataStores("gamgetsessionfromdbandcompletews",pr_default);
 			cleanup();
 		}
 
