@@ -173,12 +173,15 @@ namespace GeneXus.Security.API
                // same Now that is used for Lastaccess.
                AV14FailedSession.gxTpr_Status = "R";
                AV14FailedSession.gxTpr_Type = AV19LoginTmpPar.gxTpr_Sessiontype;
+               GXt_char1 = AV19LoginTmpPar.gxTpr_Authenticationtypename;
+               // May normalise the authentication type name, which is written back through ref
+               // into the login parameters before composing the login.
+               new gamvalidrepositoryauthenticationtype(context ).execute( AV10CacheRepository, false, out  AV31MasterAuthRepositoryGUID, ref  GXt_char1, out  AV8AuthenticationType, out  AV17isValidAuthType) ;
+               AV19LoginTmpPar.gxTpr_Authenticationtypename = GXt_char1;
+               AV14FailedSession.gxTpr_Authenticationtype = AV8AuthenticationType.gxTpr_Type;
                if ( StringUtil.Len( StringUtil.RTrim( AV19LoginTmpPar.gxTpr_Authenticationimpersonate)) > 0 )
                {
                   AV16isImpersonate = true;
-                  // AV8AuthenticationType is still the freshly initialised object here. It is only
-                  // filled by the validation call below, so these names are read before that
-                  // lookup runs.
                   AV9AuthenticationTypeName = AV8AuthenticationType.gxTpr_Impersonate;
                }
                else
@@ -186,12 +189,6 @@ namespace GeneXus.Security.API
                   AV9AuthenticationTypeName = AV8AuthenticationType.gxTpr_Name;
                }
                AV14FailedSession.gxTpr_Authenticationtypename = AV9AuthenticationTypeName;
-               GXt_char1 = AV19LoginTmpPar.gxTpr_Authenticationtypename;
-               // May normalise the authentication type name, which is written back through ref
-               // into the login parameters before composing the login.
-               new gamvalidrepositoryauthenticationtype(context ).execute( AV10CacheRepository, false, out  AV31MasterAuthRepositoryGUID, ref  GXt_char1, out  AV8AuthenticationType, out  AV17isValidAuthType) ;
-               AV19LoginTmpPar.gxTpr_Authenticationtypename = GXt_char1;
-               AV14FailedSession.gxTpr_Authenticationtype = AV8AuthenticationType.gxTpr_Type;
                GXt_char1 = "";
                new composeuserlogin(context ).execute( AV10CacheRepository.gxTpr_Namespace,  AV19LoginTmpPar.gxTpr_Authenticationtypename,  AV25UserName, out  GXt_char1) ;
                AV14FailedSession.gxTpr_Authenticatedlogin = GXt_char1;

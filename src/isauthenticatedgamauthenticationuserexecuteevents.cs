@@ -118,12 +118,11 @@ namespace GeneXus.Security.API {
             {
                context.StatusMessage( "GAMTrace-GAMAuthenticationUserExecuteEvents EVENT: User_UpdateRoles");
             }
-            // The user's GUID goes into AV17UsersGUID, but the payload below serializes AV16Users,
-            // which nothing shown ever fills, so it goes out as an empty collection.
+            // The payload is the list of GUIDs of the users whose roles changed: this user's.
             AV17UsersGUID.Add(AV15User.gxTpr_Guid, 0);
             AV10ExecuteEventSubscriptions_IN = new SdtExecuteEventSubscriptions_IN(context);
             AV10ExecuteEventSubscriptions_IN.gxTpr_Event = "user-updateroles";
-            AV10ExecuteEventSubscriptions_IN.gxTpr_Input_json = AV16Users.ToJSonString(false);
+            AV10ExecuteEventSubscriptions_IN.gxTpr_Input_json = AV17UsersGUID.ToJSonString(false);
             new executeeventsubscriptions(context ).execute( AV8CacheRepository, AV10ExecuteEventSubscriptions_IN, out  AV9EventOutput, out  AV13isRoleEventOK) ;
             if ( AV13isRoleEventOK )
             {

@@ -123,5 +123,93 @@ namespace GeneXus.Security.API.Tests
 			new gamcheckuserpermission(context).execute(Repository(context), "u1", application, "view", ref isOK);
 			Assert.False(isOK);
 		}
+
+		[Fact]
+		public void CheckPermissionDefaultThenRolesThenUserAndDenialIsLoggedAndRaised()
+		{
+			GxContext context = TestDb.Fresh();
+			TestDb.Exec("INSERT INTO [Application]([RepId],[AppId],[AppGUID],[AppAccessRequiresPermission]) VALUES(1,3,'app-3',1),(1,4,'app-4',0)");
+			TestDb.Exec("INSERT INTO [AppPrm]([RepId],[AppId],[AppPrmGUID],[AppPrmName],[AppPrmDefType]) VALUES(1,3,'g','edit','A'),(1,3,'g','view','A')");
+			TestDb.Exec("INSERT INTO [RoleAppPrm]([RepId],[RoleId],[AppId],[AppPrmGUID],[AppPrmName],[RoleAppPrmToken],[RoleAppPrmType]) VALUES(1,1,3,'g','edit','*','D'),(1,1,3,'g','view','*','D')");
+			TestDb.Exec("INSERT INTO [UserAppPrm]([RepId],[UserGUID],[AppId],[AppPrmGUID],[AppPrmName],[UserAppPrmToken],[UserAppPrmType]) VALUES(1,'u1',3,'g','view','*','A')");
+			Subscribe("application-checkprmfail");
+			SdtCacheRepository repository = Repository(context);
+			repository.gxTpr_Generatesessionstatistics = "Full";
+			SdtSessionSDT session = new SdtSessionSDT(context);
+			session.gxTpr_Token = "tok-1";
+			session.gxTpr_User.gxTpr_Guid = "u1";
+			GXBaseCollection<SdtSessionRoleSDT> roles = Roles(context, 1);
+			Assert.True(new gamgxcheckpermissioninternal(context).executeUdp(repository, session, roles, 4, "edit", "API"));
+			Assert.True(new gamgxcheckpermissioninternal(context).executeUdp(repository, session, roles, 3, "view", "API"));
+			Assert.Empty(TestSubscriber.Received);
+			Assert.False(new gamgxcheckpermissioninternal(context).executeUdp(repository, session, roles, 3, "edit", "API"));
+			Assert.Equal("CheckPermissionFail", TestDb.Scalar("SELECT [SesLogType] FROM [SessionLog] WHERE [RepId]=1 AND [SesToken]='tok-1'"));
+			Assert.Contains("\"Permissionname\":\"edit\"", (string)TestDb.Scalar("SELECT [SesLogDetail] FROM [SessionLog]"));
+			Assert.Single(TestSubscriber.Received);
+			Assert.Contains("\"Applicationguid\":\"app-3\"", TestSubscriber.Received[0]);
+		}
+
+		[Fact]
+		public void DelegatedAuthorizationAsksTheExternalObjectOfVersion10()
+		{
+			GxContext context = TestDb.Fresh();
+			TestDb.Exec("INSERT INTO [Application]([RepId],[AppId],[AppGUID],[AppAccessRequiresPermission],[AppIsAuthorizationDelegated],[AppDelegateAuthVersion],[AppDelegateAuthPackage],[AppDelegateAuthClassName],[AppDelegateAuthMethod]) VALUES(1,3,'app-3',1,1,'10','GeneXus.Security.API.Tests','TestAuthorizer','Authorize'),(1,4,'app-4',1,1,'9','','TestAuthorizer','Authorize'),(1,5,'app-5',1,1,'10','','TestAuthorizer','Missing')");
+			SdtSessionSDT session = new SdtSessionSDT(context);
+			GXBaseCollection<SdtSessionRoleSDT> roles = Roles(context);
+			TestAuthorizer.Calls = 0;
+			Assert.True(new gamgxcheckpermissioninternal(context).executeUdp(Repository(context), session, roles, 3, "edit", "API"));
+			Assert.False(new gamgxcheckpermissioninternal(context).executeUdp(Repository(context), session, roles, 3, "view", "API"));
+			Assert.Equal(2, TestAuthorizer.Calls);
+			Assert.False(new gamgxcheckpermissioninternal(context).executeUdp(Repository(context), session, roles, 4, "edit", "API"));
+			Assert.False(new gamgxcheckpermissioninternal(context).executeUdp(Repository(context), session, roles, 5, "edit", "API"));
+			Assert.Equal(2, TestAuthorizer.Calls);
+		}
+
+		[Fact]
+		public void UserEventsGoToTheRepositorySubscribers()
+		{
+			GxContext context = TestDb.Fresh();
+			Subscribe("user-login");
+			Subscribe("user-updateroles");
+			Subscribe("user-savecustominfo");
+			SdtUserSDT user = new SdtUserSDT(context) { gxTpr_Guid = "u1", gxTpr_Name = "Jane" };
+			SdtGAMAuthenticationUserExecuteEventsSDT events = new SdtGAMAuthenticationUserExecuteEventsSDT(context);
+			events.gxTpr_Userevent = "user-login";
+			events.gxTpr_Isupdateroles = true;
+			events.gxTpr_Isusersavecustominfo = true;
+			events.gxTpr_Custominfo = "{\"color\":\"blue\"}";
+			new gamauthenticationuserexecuteevents(context).execute(Repository(context), user, events);
+			Assert.Equal(3, TestSubscriber.Received.Count);
+			Assert.Contains("\"Name\":\"Jane\"", TestSubscriber.Received[0]);
+			Assert.Equal("[\"u1\"]", TestSubscriber.Received[1]);
+			Assert.Equal("{\"color\":\"blue\"}", TestSubscriber.Received[2]);
+		}
+
+		[Fact]
+		public void FailedLoginIsSentAndTheSubscribersErrorReturned()
+		{
+			GxContext context = TestDb.Fresh();
+			TestDb.Exec("INSERT INTO [User]([UserGUID],[UserLogin],[UserAutTypeName],[UserName]) VALUES('u1','jane','local','Jane')");
+			Subscribe("repository-loginfailed");
+			TestSubscriber.Answer = "{\"Code\":99,\"Message\":\"Refused by the subscriber.\"}";
+			SdtCacheRepository repository = Repository(context);
+			repository.gxTpr_Authentications.Add(new SdtCacheRepository_Authentication(context) { gxTpr_Name = "local", gxTpr_Type = "GAMLocal" }, 0);
+			SdtLoginTmpParSDT login = new SdtLoginTmpParSDT(context);
+			login.gxTpr_Authenticationtypename = "LOCAL";
+			GXBaseCollection<SdtErrorSDT> last = new GXBaseCollection<SdtErrorSDT>(context, "ErrorSDT", "genexus.security");
+			last.Add(new SdtErrorSDT(context) { gxTpr_Code = 12 }, 0);
+			Assert.Equal(0, new gamexecuteeventrepositoryloginfailed(context).executeUdp(repository, "jane", login, new SdtSessionSDT(context), last).Count);
+			Assert.Empty(TestSubscriber.Received);
+			last.Add(new SdtErrorSDT(context) { gxTpr_Code = 11 }, 0);
+			GXBaseCollection<SdtErrorSDT> errors = new gamexecuteeventrepositoryloginfailed(context).executeUdp(repository, "jane", login, new SdtSessionSDT(context), last);
+			Assert.Equal(99, errors.Item(1).gxTpr_Code);
+			SdtSessionSDT failed = new SdtSessionSDT(context);
+			failed.FromJSonString(TestSubscriber.Received[0], null);
+			Assert.Equal("local", failed.gxTpr_Authenticationtypename);
+			Assert.Equal("GAMLocal", failed.gxTpr_Authenticationtype);
+			Assert.Equal("ns:local:jane", failed.gxTpr_Authenticatedlogin);
+			Assert.Equal("u1", failed.gxTpr_User.gxTpr_Guid);
+			Assert.Equal("R", failed.gxTpr_Status);
+		}
 	}
 }
