@@ -235,6 +235,9 @@ namespace GeneXus.Security.API
 		public SdtRoleSDT( IGxContext context ) : base(context)
 		{
 		}
+
+		public long gxTpr_Id { get; set; }
+		public string gxTpr_Name { get; set; } = "";
 	}
 
 	/// <summary>A message from a business component: type and text.</summary>

@@ -166,6 +166,54 @@ namespace GeneXus.Security.API.Tests
 		}
 
 		[Fact]
+		public void UserRolesAnonymousForAutoRegisteredElseRepositoryDefault()
+		{
+			GxContext context = TestDb.Fresh();
+			TestDb.Exec("INSERT INTO [Role]([RepId],[RoleId],[RoleName]) VALUES(1,1,'admin'),(1,2,'guest'),(1,3,'visitor')");
+			TestDb.Exec("INSERT INTO [UserMemRole]([UserGUID],[RepId],[RoleId]) VALUES('u1',1,1),('anon',1,3)");
+			SdtCacheRepository repository = Repository(context);
+			repository.gxTpr_Defaultroleid = 2;
+			SdtUserSDT user = new SdtUserSDT(context) { gxTpr_Guid = "u1" };
+			Assert.Equal("admin", new gamgetuserroles(context).executeUdp(repository, user).Item(1).gxTpr_Name);
+			user.gxTpr_Isautoregistereduser = true;
+			Assert.Equal(3, new gamgetuserroles(context).executeUdp(repository, user).Item(1).gxTpr_Id);
+			user = new SdtUserSDT(context) { gxTpr_Guid = "u2" };
+			Assert.Equal("guest", new gamgetuserroles(context).executeUdp(repository, user).Item(1).gxTpr_Name);
+			repository.gxTpr_Defaultroleid = 0;
+			Assert.Equal(0, new gamgetuserroles(context).executeUdp(repository, user).Count);
+		}
+
+		[Fact]
+		public void UserMemRoleBusinessComponentModes()
+		{
+			GxContext context = TestDb.Fresh();
+			GXBaseCollection<SdtMessages_Message> messages = new GXBaseCollection<SdtMessages_Message>(context, "Message", "GeneXus");
+			SdtUserMemRole membership = new SdtUserMemRole(context) { gxTpr_Userguid = "u1", gxTpr_Repid = 1, gxTpr_Usermemroleroleid = 5 };
+			string mode = "Insert";
+			Assert.True(new usermemrolebc(context).executeUdp(ref membership, ref mode, ref messages));
+			Assert.Equal(1L, TestDb.Scalar("SELECT COUNT(*) FROM [UserMemRole] WHERE [UserGUID]='u1' AND [RepId]=1 AND [RoleId]=5"));
+			SdtUserMemRole duplicate = new SdtUserMemRole(context) { gxTpr_Userguid = "u1", gxTpr_Repid = 1, gxTpr_Usermemroleroleid = 5 };
+			Assert.False(new usermemrolebc(context).executeUdp(ref duplicate, ref mode, ref messages));
+			Assert.Equal(1, messages.Item(1).gxTpr_Type);
+			mode = "Display";
+			Assert.True(new usermemrolebc(context).executeUdp(ref membership, ref mode, ref messages));
+			mode = "Update";
+			Assert.True(new usermemrolebc(context).executeUdp(ref membership, ref mode, ref messages));
+			mode = "Clone";
+			Assert.True(new usermemrolebc(context).executeUdp(ref membership, ref mode, ref messages));
+			Assert.Equal(0L, membership.gxTpr_Usermemroleroleid);
+			Assert.Equal(2L, TestDb.Scalar("SELECT COUNT(*) FROM [UserMemRole] WHERE [UserGUID]='u1'"));
+			mode = "Delete";
+			Assert.True(new usermemrolebc(context).executeUdp(ref membership, ref mode, ref messages));
+			Assert.False(new usermemrolebc(context).executeUdp(ref membership, ref mode, ref messages));
+			Assert.Equal(1L, TestDb.Scalar("SELECT COUNT(*) FROM [UserMemRole]"));
+			mode = "Copy";
+			messages = new GXBaseCollection<SdtMessages_Message>(context, "Message", "GeneXus");
+			Assert.False(new usermemrolebc(context).executeUdp(ref membership, ref mode, ref messages));
+			Assert.Equal("Action not supported.", messages.Item(1).gxTpr_Description);
+		}
+
+		[Fact]
 		public void UserEventsGoToTheRepositorySubscribers()
 		{
 			GxContext context = TestDb.Fresh();
