@@ -257,6 +257,14 @@ namespace GeneXus.Security.API
    /// </summary>
    public class gamstsvalidapppermissions__default : DataStoreHelperBase, IDataStoreHelper
    {
+      public ICursor[] getCursors( )
+      {
+         cursorDefinitions();
+         return new Cursor[] {
+          new ForEachCursor(def[0])
+       };
+      }
+
       private static CursorDef[] def ;
 
       private void cursorDefinitions( )
