@@ -325,6 +325,14 @@ namespace GeneXus.Security.API
 	/// </summary>
 	public class gamcreateoauthgrantaccess__default : DataStoreHelperBase, IDataStoreHelper
 	{
+		public ICursor[] getCursors( )
+		{
+			cursorDefinitions();
+			return new Cursor[] {
+				new UpdateCursor(def[0])
+			};
+		}
+
 		private static CursorDef[] def;
 		private void cursorDefinitions( )
 		{
