@@ -9,17 +9,23 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Data.Sqlite;
 
-if (!File.Exists(GxContext.DatabasePath))
+ExampleHost.Build(args).Run();
+
+/// <summary>The host's part for the module's HTTP procedure, and nothing more.</summary>
+public static class ExampleHost
 {
-	using SqliteConnection connection = new SqliteConnection("Data Source=" + GxContext.DatabasePath);
-	connection.Open();
-	using SqliteCommand command = connection.CreateCommand();
-	command.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Schema.sql"));
-	command.ExecuteNonQuery();
+	public static WebApplication Build(string[] args)
+	{
+		if (!File.Exists(GxContext.DatabasePath))
+		{
+			using SqliteConnection connection = new SqliteConnection("Data Source=" + GxContext.DatabasePath);
+			connection.Open();
+			using SqliteCommand command = connection.CreateCommand();
+			command.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Schema.sql"));
+			command.ExecuteNonQuery();
+		}
+		WebApplication app = WebApplication.CreateBuilder(args).Build();
+		app.MapPost("/agamstsauthappgetaccesstoken", (HttpContext http) => GXWebProcedure.Run<agamstsauthappgetaccesstoken>(http));
+		return app;
+	}
 }
-WebApplication app = WebApplication.CreateBuilder(args).Build();
-// TODO(lead): agamstsauthappgetaccesstoken is not in the build yet; once it is, replace the
-// placeholder below with this line:
-// app.MapPost("/agamstsauthappgetaccesstoken", (HttpContext http) => GXWebProcedure.Run<agamstsauthappgetaccesstoken>(http));
-app.MapPost("/agamstsauthappgetaccesstoken", () => Results.StatusCode(501));
-app.Run();

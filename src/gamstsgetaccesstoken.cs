@@ -128,7 +128,7 @@ namespace GeneXus.Security.API
 				AV13GAMGetOauthAccessToken_IN.gxTpr_Sessiontype = 3;
 				AV13GAMGetOauthAccessToken_IN.gxTpr_Notusewebsession = true;
 				AV13GAMGetOauthAccessToken_IN.gxTpr_Login2steps = false;
-				new GeneXus.Programs.genexussecuritycommon.gamgetoauthaccesstoken(context ).execute(  AV10CacheRepository,  AV9Application,  AV15GAMOauthAuthentication_in,  AV13GAMGetOauthAccessToken_IN, out  AV18RedirURL, out  AV8AccessCode, out  AV20Session, out  AV14GAMOauth20AccessTokenSDT, out  AV16isOk, out  AV12Errors) ;
+				new gamgetoauthaccesstoken(context ).execute(  AV10CacheRepository,  AV9Application,  AV15GAMOauthAuthentication_in,  AV13GAMGetOauthAccessToken_IN, out  AV18RedirURL, out  AV8AccessCode, out  AV20Session, out  AV14GAMOauth20AccessTokenSDT, out  AV16isOk, out  AV12Errors) ;
 				// Both checks are needed: isOk can be true while errors are still present, and
 				// either case is reported as invalid_client.
 				if ( AV16isOk && AV12Errors.Count == 0 )
