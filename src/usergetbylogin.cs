@@ -12,7 +12,7 @@ namespace GeneXus.Security.API
 	/// from gam.[User]. There is no repository argument: when the web session holds the current
 	/// client connection ("GAMConCli"), only users linked to its repository (gam.[UserRepository])
 	/// are searched; otherwise the login and type alone decide. No such user gives error 11 and an
-	/// empty user.
+	/// empty user. The user found is read through userapi "Display".
 	/// </summary>
 	public class usergetbylogin : GXProcedure
 	{
@@ -43,18 +43,7 @@ namespace GeneXus.Security.API
 			if ( pr_default.getStatus(0) != 101 )
 			{
 				AV10User.gxTpr_Guid = StringUtil.Trim( P00UL2_A286UserGUID[0]);
-				AV10User.gxTpr_Name = StringUtil.Trim( P00UL2_A287UserName[0]);
-				AV10User.gxTpr_Login = StringUtil.Trim( P00UL2_A288UserLogin[0]);
-				AV10User.gxTpr_Namespace = StringUtil.Trim( P00UL2_A289UserNamespace[0]);
-				AV10User.gxTpr_Authenticationtypename = StringUtil.Trim( P00UL2_A290UserAutTypeName[0]);
-				AV10User.gxTpr_Email = StringUtil.Trim( P00UL2_A291UserEmail[0]);
-				AV10User.gxTpr_Firstname = StringUtil.Trim( P00UL2_A292UserFirstName[0]);
-				AV10User.gxTpr_Lastname = StringUtil.Trim( P00UL2_A293UserLastName[0]);
-				AV10User.gxTpr_Birthday = P00UL2_A294UserBirthday[0];
-				AV10User.gxTpr_Gender = StringUtil.Trim( P00UL2_A295UserGender[0]);
-				AV10User.gxTpr_Externalid = StringUtil.Trim( P00UL2_A296UserExternalId[0]);
-				AV10User.gxTpr_Isautoregistereduser = P00UL2_A297UserIsAutoRegistered[0];
-				AV10User.gxTpr_Enabletwofactorauthentication = P00UL2_A298UserEnableTwoFactor[0];
+				new GeneXus.Programs.genexussecuritycommon.userapi(context ).execute( "Display", AV10User, out  AV11Errors) ;
 			}
 			else
 			{
@@ -78,23 +67,10 @@ namespace GeneXus.Security.API
 			AV11Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
 			AV12ConnectionCli = new SdtCacheConnectionCli(context);
 			P00UL2_A286UserGUID = new string[] {""} ;
-			P00UL2_A287UserName = new string[] {""} ;
-			P00UL2_A288UserLogin = new string[] {""} ;
-			P00UL2_A289UserNamespace = new string[] {""} ;
-			P00UL2_A290UserAutTypeName = new string[] {""} ;
-			P00UL2_A291UserEmail = new string[] {""} ;
-			P00UL2_A292UserFirstName = new string[] {""} ;
-			P00UL2_A293UserLastName = new string[] {""} ;
-			P00UL2_A294UserBirthday = new DateTime[] {DateTime.MinValue} ;
-			P00UL2_A295UserGender = new string[] {""} ;
-			P00UL2_A296UserExternalId = new string[] {""} ;
-			P00UL2_A297UserIsAutoRegistered = new bool[] {false} ;
-			P00UL2_A298UserEnableTwoFactor = new bool[] {false} ;
 			pr_default = new DataStoreProvider(context, new usergetbylogin__default(),
 				new Object[][] {
 					new Object[] {
-					P00UL2_A286UserGUID, P00UL2_A287UserName, P00UL2_A288UserLogin, P00UL2_A289UserNamespace, P00UL2_A290UserAutTypeName, P00UL2_A291UserEmail, P00UL2_A292UserFirstName, P00UL2_A293UserLastName, P00UL2_A294UserBirthday, P00UL2_A295UserGender,
-					P00UL2_A296UserExternalId, P00UL2_A297UserIsAutoRegistered, P00UL2_A298UserEnableTwoFactor
+					P00UL2_A286UserGUID
 					}
 				}
 			);
@@ -105,18 +81,6 @@ namespace GeneXus.Security.API
 		private string AV9UserLogin ;
 		private IDataStoreProvider pr_default ;
 		private string[] P00UL2_A286UserGUID ;
-		private string[] P00UL2_A287UserName ;
-		private string[] P00UL2_A288UserLogin ;
-		private string[] P00UL2_A289UserNamespace ;
-		private string[] P00UL2_A290UserAutTypeName ;
-		private string[] P00UL2_A291UserEmail ;
-		private string[] P00UL2_A292UserFirstName ;
-		private string[] P00UL2_A293UserLastName ;
-		private DateTime[] P00UL2_A294UserBirthday ;
-		private string[] P00UL2_A295UserGender ;
-		private string[] P00UL2_A296UserExternalId ;
-		private bool[] P00UL2_A297UserIsAutoRegistered ;
-		private bool[] P00UL2_A298UserEnableTwoFactor ;
 		private SdtUserSDT AV10User ;
 		private SdtErrorSDT AV13Error ;
 		private SdtCacheConnectionCli AV12ConnectionCli ;
@@ -145,7 +109,7 @@ namespace GeneXus.Security.API
 				new ParDef("@AV12Conne_1Repository",GXType.NChar,40,0)
 				};
 				def = new CursorDef[] {
-					new CursorDef("P00UL2", "SELECT TOP 1 T1.[UserGUID], T1.[UserName], T1.[UserLogin], T1.[UserNamespace], T1.[UserAutTypeName], T1.[UserEmail], T1.[UserFirstName], T1.[UserLastName], T1.[UserBirthday], T1.[UserGender], T1.[UserExternalId], T1.[UserIsAutoRegistered], T1.[UserEnableTwoFactor] FROM gam.[User] T1 WITH (NOLOCK) WHERE RTRIM(LTRIM(LOWER(T1.[UserLogin]))) = @AV9UserLogin and RTRIM(LTRIM(LOWER(T1.[UserAutTypeName]))) = @AV8AuthenticationTypeName and (@AV12Conne_1Repository = '' or EXISTS (SELECT 1 FROM gam.[UserRepository] T2 WITH (NOLOCK) INNER JOIN gam.[Repository] T3 WITH (NOLOCK) ON T3.[RepId] = T2.[RepId] WHERE T2.[UserGUID] = T1.[UserGUID] and T3.[RepGUID] = @AV12Conne_1Repository)) ORDER BY T1.[UserGUID] ",false, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,prmP00UL2,1, GxCacheFrequency.OFF,false,true )
+					new CursorDef("P00UL2", "SELECT TOP 1 T1.[UserGUID] FROM gam.[User] T1 WITH (NOLOCK) WHERE RTRIM(LTRIM(LOWER(T1.[UserLogin]))) = @AV9UserLogin and RTRIM(LTRIM(LOWER(T1.[UserAutTypeName]))) = @AV8AuthenticationTypeName and (@AV12Conne_1Repository = '' or EXISTS (SELECT 1 FROM gam.[UserRepository] T2 WITH (NOLOCK) INNER JOIN gam.[Repository] T3 WITH (NOLOCK) ON T3.[RepId] = T2.[RepId] WHERE T2.[UserGUID] = T1.[UserGUID] and T3.[RepGUID] = @AV12Conne_1Repository)) ORDER BY T1.[UserGUID] ",false, GxErrorMask.GX_NOMASK | GxErrorMask.GX_MASKLOOPLOCK, false, this,prmP00UL2,1, GxCacheFrequency.OFF,false,true )
 				};
 			}
 		}
@@ -158,18 +122,6 @@ namespace GeneXus.Security.API
 			{
 				case 0 :
 					((string[]) buf[0])[0] = rslt.getString(1, 40);
-					((string[]) buf[1])[0] = rslt.getVarchar(2);
-					((string[]) buf[2])[0] = rslt.getVarchar(3);
-					((string[]) buf[3])[0] = rslt.getVarchar(4);
-					((string[]) buf[4])[0] = rslt.getVarchar(5);
-					((string[]) buf[5])[0] = rslt.getVarchar(6);
-					((string[]) buf[6])[0] = rslt.getVarchar(7);
-					((string[]) buf[7])[0] = rslt.getVarchar(8);
-					((DateTime[]) buf[8])[0] = rslt.getGXDateTime(9);
-					((string[]) buf[9])[0] = rslt.getString(10, 1);
-					((string[]) buf[10])[0] = rslt.getVarchar(11);
-					((bool[]) buf[11])[0] = rslt.getBool(12);
-					((bool[]) buf[12])[0] = rslt.getBool(13);
 					return;
 			}
 		}
