@@ -157,20 +157,10 @@ namespace GeneXus.Utils
 		}
 	}
 
-	/// <summary>A list of data-type items, read 1-based.</summary>
-	public class GXBaseCollection<T> : IEnumerable<T>, IGxJsonCollection where T : GxUserType
+	/// <summary>A list read 1-based, kept as a JSON array.</summary>
+	public abstract class GxCollection<T> : IEnumerable<T>, IGxJsonCollection
 	{
-		readonly List<T> items = new List<T>();
-		readonly IGxContext context;
-
-		public GXBaseCollection()
-		{
-		}
-
-		public GXBaseCollection(IGxContext context, string typeName, string nameSpace)
-		{
-			this.context = context;
-		}
+		protected readonly List<T> items = new List<T>();
 
 		public int Count => items.Count;
 
@@ -185,27 +175,22 @@ namespace GeneXus.Utils
 				items.Insert(index - 1, item);
 		}
 
-		public void Add(T item) { items.Add(item); }
-
-		public void RemoveItem(int i) { items.RemoveAt(i - 1); }
-
 		public void Clear() { items.Clear(); }
+
+		protected abstract JsonNode ToNode(T item);
+
+		protected abstract T FromNode(JsonNode node);
 
 		public JsonArray ToJsonArray()
 		{
-			return new JsonArray(items.Select(i => (JsonNode)i.ToJsonObject()).ToArray());
+			return new JsonArray(items.Select(ToNode).ToArray());
 		}
 
 		public void FromJsonArray(JsonArray array)
 		{
 			items.Clear();
 			foreach (JsonNode node in array)
-			{
-				T item = (T)Activator.CreateInstance(typeof(T), context);
-				if (node is JsonObject o)
-					item.FromJsonObject(o);
-				items.Add(item);
-			}
+				items.Add(FromNode(node));
 		}
 
 		public string ToJSonString(bool includeState = false)
@@ -233,63 +218,43 @@ namespace GeneXus.Utils
 		IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
 	}
 
-	/// <summary>A list of simple values, read 1-based.</summary>
-	public class GxSimpleCollection<T> : IEnumerable<T>, IGxJsonCollection
+	/// <summary>A list of data-type items.</summary>
+	public class GXBaseCollection<T> : GxCollection<T> where T : GxUserType
 	{
-		readonly List<T> items = new List<T>();
+		readonly IGxContext context;
 
-		public int Count => items.Count;
+		public GXBaseCollection(IGxContext context, string typeName, string nameSpace)
+		{
+			this.context = context;
+		}
 
-		public T Item(int i) { return items[i - 1]; }
+		protected override JsonNode ToNode(T item)
+		{
+			return item.ToJsonObject();
+		}
 
+		protected override T FromNode(JsonNode node)
+		{
+			T item = (T)Activator.CreateInstance(typeof(T), context);
+			if (node is JsonObject o)
+				item.FromJsonObject(o);
+			return item;
+		}
+	}
+
+	/// <summary>A list of simple values.</summary>
+	public class GxSimpleCollection<T> : GxCollection<T>
+	{
 		public string GetString(int i) { return Convert.ToString(items[i - 1], CultureInfo.InvariantCulture) ?? ""; }
 
-		public void Add(T item, int index)
+		protected override JsonNode ToNode(T item)
 		{
-			if (index <= 0 || index > items.Count)
-				items.Add(item);
-			else
-				items.Insert(index - 1, item);
+			return JsonValue.Create(item);
 		}
 
-		public void Add(T item) { items.Add(item); }
-
-		public void Clear() { items.Clear(); }
-
-		public JsonArray ToJsonArray()
+		protected override T FromNode(JsonNode node)
 		{
-			return new JsonArray(items.Select(i => JsonValue.Create(i) as JsonNode).ToArray());
+			return (T)GxUserType.FromNode(node, typeof(T));
 		}
-
-		public void FromJsonArray(JsonArray array)
-		{
-			items.Clear();
-			foreach (JsonNode node in array)
-				items.Add((T)GxUserType.FromNode(node, typeof(T)));
-		}
-
-		public string ToJSonString(bool includeState = false)
-		{
-			return ToJsonArray().ToJsonString();
-		}
-
-		public bool FromJSonString(string json, object messages = null)
-		{
-			try
-			{
-				if (JsonNode.Parse(json ?? "") is JsonArray a)
-				{
-					FromJsonArray(a);
-					return true;
-				}
-			}
-			catch (JsonException)
-			{
-			}
-			return false;
-		}
-
-		public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
-		IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
 	}
 }
