@@ -59,14 +59,8 @@ namespace GeneXus.Security.API
 
 		void executePrivate( )
 		{
-			foreach ( SdtCacheRepository_Authentication AV19Authentication in AV8CacheRepository.gxTpr_Authentications )
-			{
-				if ( StringUtil.StrCmp(StringUtil.Lower( StringUtil.Trim( AV19Authentication.gxTpr_Name)), StringUtil.Lower( StringUtil.Trim( AV10LoginPar.gxTpr_Userauthtypename))) == 0 )
-				{
-					AV11AuthenticationType = AV19Authentication;
-					break;
-				}
-			}
+			AV29AuthenticationTypeName = AV10LoginPar.gxTpr_Userauthtypename;
+			new gamvalidrepositoryauthenticationtype(context ).execute(  AV8CacheRepository,  false, out  AV27MasterAuthRepositoryGUID, ref  AV29AuthenticationTypeName, out  AV11AuthenticationType, out  AV28isValidAuthenticationType) ;
 			/* Using cursor P00AL2 */
 			pr_default.execute(0, new Object[] {AV8CacheRepository.gxTpr_Id, StringUtil.Trim( AV10LoginPar.gxTpr_Username), StringUtil.Trim( AV10LoginPar.gxTpr_Userauthtypename)});
 			if ( pr_default.getStatus(0) == 101 )
@@ -181,6 +175,9 @@ namespace GeneXus.Security.API
 			context.Gx_err = 0;
 		}
 
+		private bool AV28isValidAuthenticationType ;
+		private string AV29AuthenticationTypeName ;
+		private string AV27MasterAuthRepositoryGUID ;
 		private bool AV21isActive ;
 		private int AV24Retries ;
 		private string AV9ConnectionName ;
