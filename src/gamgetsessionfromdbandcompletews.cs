@@ -15,8 +15,9 @@ namespace GeneXus.Security.API
 	/// Sessionexpired rejects a session idle longer than its policy's OAuth token time (minutes,
 	/// when above 0), Uservalid needs an active user (error 12); a missing or rejected session
 	/// gives error 6 and leaves the session as it was. Updatesession stores now as last access and
-	/// commits, Loaduserroles loads the user's roles in the session's repository, Savewebsession
-	/// keeps the session in the web session. Ignorevalidusernamespace is not needed: no namespace
+	/// commits, Loaduserroles loads the user's roles in the session's repository and the
+	/// Permissiontoken that names them (as gamsessionapi does), Savewebsession keeps the session in
+	/// the web session. Ignorevalidusernamespace is not needed: no namespace
 	/// check is made.
 	/// </summary>
 	public class gamgetsessionfromdbandcompletews : GXProcedure
@@ -123,6 +124,7 @@ namespace GeneXus.Security.API
 			if ( AV10Valid.gxTpr_Loaduserroles )
 			{
 				AV12Session.gxTpr_Roles.Clear();
+				AV12Session.gxTpr_Permissiontoken = "";
 				/* Using cursor P00GS5 */
 				pr_default.execute(3, new Object[] {AV11User.gxTpr_Guid, P00GS2_A1RepId[0]});
 				while ( (pr_default.getStatus(3) != 101) )
@@ -130,6 +132,7 @@ namespace GeneXus.Security.API
 					AV20Role = new SdtSessionRoleSDT(context);
 					AV20Role.gxTpr_Id = P00GS5_A4RoleId[0];
 					AV12Session.gxTpr_Roles.Add(AV20Role, 0);
+					AV12Session.gxTpr_Permissiontoken += StringUtil.Trim( StringUtil.Str( (decimal)(AV20Role.gxTpr_Id), 12, 0))+";";
 					pr_default.readNext(3);
 				}
 				pr_default.close(3);

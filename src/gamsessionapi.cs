@@ -11,8 +11,10 @@ namespace GeneXus.Security.API
 	/// Session API: creates, counts failures of, or finishes a session in gam.[Session] by
 	/// SessionPar.Mode, and commits. Login modes create a new session row with a new 100-character
 	/// token, refresh token number 1, the user's security policy and the SSO-REST token of the
-	/// session JSON, fill the ref session with it and, unless Notusewebsession, keep it in the web
-	/// session; LOGIN, LOGINFROMADMIN, LOGINFROMTMP and OTPVALID give an active session ("A"),
+	/// session JSON, fill the ref session with it and with the user's roles (gamgetuserroles;
+	/// Permissiontoken names that set: the role ids, each followed by ";") and, unless
+	/// Notusewebsession, keep it in the web session; LOGIN, LOGINFROMADMIN, LOGINFROMTMP and
+	/// OTPVALID give an active session ("A"),
 	/// LOGINTEMP and OTPGENERATE a pending one ("T"), MUSTCHANGEPWD "P" and DATACOMPLETE "D". Before
 	/// that, a pending session ("T", "P", "D") carried in the ref session and the grant's previous
 	/// session (Oldaccesstoken) are ended. LOGINFAILED and OTPFAILED add one to the ref session's
@@ -133,6 +135,16 @@ namespace GeneXus.Security.API
 			AV10Session.gxTpr_Isended = false;
 			AV10Session.gxTpr_Sessionindb = true;
 			AV10Session.gxTpr_User = AV9SessionPar.gxTpr_User;
+			AV22UserRoles = new gamgetuserroles(context ).executeUdp( AV8CacheRepository, AV9SessionPar.gxTpr_User) ;
+			AV23GXV1 = 1;
+			while ( AV23GXV1 <= AV22UserRoles.Count )
+			{
+				AV24SessionRole = new SdtSessionRoleSDT(context);
+				AV24SessionRole.gxTpr_Id = ((SdtRoleSDT)AV22UserRoles.Item(AV23GXV1)).gxTpr_Id;
+				AV10Session.gxTpr_Roles.Add(AV24SessionRole, 0);
+				AV10Session.gxTpr_Permissiontoken += StringUtil.Trim( StringUtil.Str( (decimal)(AV24SessionRole.gxTpr_Id), 12, 0))+";";
+				AV23GXV1 = (int)(AV23GXV1+1);
+			}
 			AV10Session.gxTpr_Isanonymous = ( StringUtil.Len( StringUtil.Trim( AV9SessionPar.gxTpr_User.gxTpr_Guid)) == 0 ) || ( StringUtil.StrCmp(StringUtil.Trim( AV9SessionPar.gxTpr_User.gxTpr_Guid), StringUtil.Trim( AV8CacheRepository.gxTpr_Anonymoususerguid)) == 0 ) || AV9SessionPar.gxTpr_User.gxTpr_Isautoregistereduser;
 			AV10Session.gxTpr_Securitypolicy = AV18SecurityPolicy;
 			AV10Session.gxTpr_Applicationid = AV9SessionPar.gxTpr_Applicationid;
@@ -192,6 +204,7 @@ namespace GeneXus.Security.API
 		}
 
 		private short AV21BrowserId ;
+		private int AV23GXV1 ;
 		private string AV13Mode ;
 		private string AV14Status ;
 		private string AV16Token ;
@@ -207,6 +220,8 @@ namespace GeneXus.Security.API
 		private SdtErrorSDT AV12Error ;
 		private SdtSecurityPolicySDT AV18SecurityPolicy ;
 		private GXBaseCollection<SdtErrorSDT> AV19IgnoredErrors ;
+		private GXBaseCollection<SdtRoleSDT> AV22UserRoles ;
+		private SdtSessionRoleSDT AV24SessionRole ;
 	}
 
 	public class gamsessionapi__default : DataStoreHelperBase, IDataStoreHelper

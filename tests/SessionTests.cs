@@ -118,7 +118,7 @@ namespace GeneXus.Security.API.Tests
 			SdtSessionSDT session = new SdtSessionSDT(context);
 			new gamgetsessionfromdbandcompletews(context).execute(repository, find, valid, ref user, ref session, out SdtGAMGetSessionFromDBOutput_SDT output, out GXBaseCollection<SdtErrorSDT> errors);
 			Assert.Equal(0, errors.Count);
-			Assert.Equal(("live", "Ann", 2, "data", 1), (session.gxTpr_Token, user.gxTpr_Name, output.gxTpr_Repositoryid, output.gxTpr_Applicationdata, session.gxTpr_Roles.Count));
+			Assert.Equal(("live", "Ann", 2, "data", 1, "9;"), (session.gxTpr_Token, user.gxTpr_Name, output.gxTpr_Repositoryid, output.gxTpr_Applicationdata, session.gxTpr_Roles.Count, session.gxTpr_Permissiontoken));
 			find.gxTpr_Sessionfromdbmode = 1;
 			foreach ((string token, int code) in new[] { ("idle", 6), ("gone", 12), ("none", 6) })
 			{
