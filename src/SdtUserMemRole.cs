@@ -9,8 +9,8 @@ namespace GeneXus.Security.API
 	/// Business component of a user's role membership in a repository (gam.[UserMemRole], key
 	/// user GUID, repository id, role id). Load reads a membership; Save inserts a new one, or,
 	/// when the loaded membership keeps its key, has nothing to update (the row holds only its
-	/// key); Delete removes it. Each write is committed. Success is false when the last action
-	/// added an error message (type 1) to GetMessages.
+	/// key); Delete removes it. Each write is committed, and a refused one rolled back. Success is
+	/// false when the last action added an error message (type 1) to GetMessages.
 	/// </summary>
 	public class SdtUserMemRole : GxUserType
 	{
@@ -71,6 +71,7 @@ namespace GeneXus.Security.API
 			if ( pr_default.getStatus(1) == 1 )
 			{
 				AddError("The user's role membership already exists.");
+				context.RollbackDataStores("usermemrole_bc", pr_default);
 				return;
 			}
 			context.CommitDataStores("usermemrole_bc", pr_default);
@@ -86,6 +87,7 @@ namespace GeneXus.Security.API
 			if ( pr_default.getStatus(2) == 101 )
 			{
 				AddError("The user's role membership was not found.");
+				context.RollbackDataStores("usermemrole_bc", pr_default);
 				return;
 			}
 			context.CommitDataStores("usermemrole_bc", pr_default);

@@ -36,10 +36,6 @@ namespace GeneXus.Security.API
 			return "GAM";
 		}
 
-		/// <summary>
-		/// Built once and shared across instances because it is static; the null check in
-		/// cursorDefinitions is the only guard against rebuilding it.
-		/// </summary>
 		public ICursor[] getCursors( )
 		{
 			cursorDefinitions();
@@ -57,6 +53,10 @@ namespace GeneXus.Security.API
 		  };
 		}
 
+		/// <summary>
+		/// Built once and shared across instances because it is static; the null check in
+		/// cursorDefinitions is the only guard against rebuilding it.
+		/// </summary>
 		private static CursorDef[] def;
 		private void cursorDefinitions( )
 		{

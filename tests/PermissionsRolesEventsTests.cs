@@ -200,7 +200,7 @@ namespace GeneXus.Security.API.Tests
 			mode = "Update";
 			Assert.True(new usermemrolebc(context).executeUdp(ref membership, ref mode, ref messages));
 			mode = "Clone";
-			Assert.True(new usermemrolebc(context).executeUdp(ref membership, ref mode, ref messages));
+			Assert.True(new usermemrolebc().executeUdp(ref membership, ref mode, ref messages));
 			Assert.Equal(0L, membership.gxTpr_Usermemroleroleid);
 			Assert.Equal(2L, TestDb.Scalar("SELECT COUNT(*) FROM [UserMemRole] WHERE [UserGUID]='u1'"));
 			mode = "Delete";

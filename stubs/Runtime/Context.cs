@@ -37,6 +37,7 @@ namespace GeneXus.Application
 		void SetSubmitInitialConfig(IGxContext context);
 		void CloseConnections();
 		void CommitDataStores(string callerName, IDataStoreProvider provider);
+		void RollbackDataStores(string callerName, IDataStoreProvider provider);
 		void StatusMessage(string message);
 		string GetMessage(string id, string language);
 		IGxSession GetSession();
@@ -138,7 +139,7 @@ namespace GeneXus.Application
 			}
 		}
 
-		public void CloseConnections()
+		public void RollbackDataStores(string callerName, IDataStoreProvider provider)
 		{
 			if (transaction != null)
 			{
@@ -146,6 +147,11 @@ namespace GeneXus.Application
 				transaction.Dispose();
 				transaction = null;
 			}
+		}
+
+		public void CloseConnections()
+		{
+			RollbackDataStores("", null);
 			if (connection != null)
 			{
 				connection.Dispose();
