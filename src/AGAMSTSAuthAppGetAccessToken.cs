@@ -123,9 +123,8 @@ namespace GeneXus.Security.API
 							AV20GAMtokenEndpointSDT.gxTpr_Access_token = AV28Session.gxTpr_Token;
 							AV20GAMtokenEndpointSDT.gxTpr_Token_type = "Bearer";
 							// The policy gives the token lifetime in minutes and OAuth wants
-							// seconds, e.g. 60 minutes becomes 3600; the cast to short overflows
-							// above 546 minutes.
-							AV20GAMtokenEndpointSDT.gxTpr_Expires_in = (short)(AV28Session.gxTpr_Securitypolicy.gxTpr_Oauthtokenexpire*60);
+							// seconds, e.g. 60 minutes becomes 3600.
+							AV20GAMtokenEndpointSDT.gxTpr_Expires_in = AV28Session.gxTpr_Securitypolicy.gxTpr_Oauthtokenexpire*60;
 							AV20GAMtokenEndpointSDT.gxTpr_Scope = AV28Session.gxTpr_Scope;
 							AV23HttpResponse.AddString(AV20GAMtokenEndpointSDT.ToJSonString(false, true));
 						}

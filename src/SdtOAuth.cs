@@ -36,7 +36,7 @@ namespace GeneXus.Security.API
 		[System.Text.Json.Serialization.JsonPropertyName("token_type")]
 		public string gxTpr_Token_type { get; set; } = "";
 		[System.Text.Json.Serialization.JsonPropertyName("expires_in")]
-		public short gxTpr_Expires_in { get; set; }
+		public int gxTpr_Expires_in { get; set; }
 		[System.Text.Json.Serialization.JsonPropertyName("scope")]
 		public string gxTpr_Scope { get; set; } = "";
 	}

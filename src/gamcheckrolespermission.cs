@@ -111,11 +111,16 @@ namespace GeneXus.Security.API
 				context.StatusMessage( "GAMTrace-==+++GAMCheckRolesPermission ====== START ---");
 				context.StatusMessage( "GAMTrace-&ApplicationPermissionName:"+AV10ApplicationPermissionName);
 			}
-			// The cache key joins application id, trimmed permission name and role-permission
-			// token, e.g. application 12, "Edit", token "*" gives "AppId:12-Prm:Edit-*". The roles
-			// list is not part of the key, so the cached answer is shared by every caller with the
-			// same three values.
+			// The cache key joins application id, trimmed permission name, role-permission token
+			// and the role ids in list order, e.g. application 12, "Edit", token "*", roles 3 and 5
+			// give "AppId:12-Prm:Edit-*-3-5", so only callers with the same roles share an answer.
 			AV27GAMCacheKey = "AppId:"+StringUtil.Trim( StringUtil.Str( (decimal)(AV9Application.gxTpr_Id), 12, 0))+"-Prm:"+StringUtil.Trim( AV10ApplicationPermissionName)+"-"+AV22RolePermissionToken;
+			AV32GXV1 = 1;
+			while ( AV32GXV1 <= AV21Roles.Count )
+			{
+				AV27GAMCacheKey += "-"+StringUtil.Trim( StringUtil.Str( (decimal)(((SdtSessionRoleSDT)AV21Roles.Item(AV32GXV1)).gxTpr_Id), 12, 0));
+				AV32GXV1 = (int)(AV32GXV1+1);
+			}
 			GXt_char1 = AV28GAMCacheValue;
 			new gamgetcache(context ).execute(  AV13CacheRepository, "com.genexus.gam.prmbyrole", AV29GAMChacheAdditionalName, ref  AV27GAMCacheKey, out  AV26Cache, out  GXt_char1) ;
 			AV28GAMCacheValue = GXt_char1;
@@ -171,7 +176,12 @@ namespace GeneXus.Security.API
 							}
 							else if ( StringUtil.StrCmp(A315RoleAppPrmType, "R") == 0 )
 							{
-								AV17isOK = false;
+								// As on the application itself, "R" does not undo an earlier
+								// role's allow.
+								if ( ! AV25isAllow )
+								{
+									AV17isOK = false;
+								}
 							}
 							if ( AV13CacheRepository.gxTpr_Enabletracing > 0 )
 							{

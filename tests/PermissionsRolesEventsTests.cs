@@ -90,7 +90,7 @@ namespace GeneXus.Security.API.Tests
 		public void RolesRuleDenyStopsAllowOutlastsRevokeCached()
 		{
 			GxContext context = TestDb.Fresh();
-			TestDb.Exec("INSERT INTO [RoleAppPrm]([RepId],[RoleId],[AppId],[AppPrmGUID],[AppPrmName],[RoleAppPrmToken],[RoleAppPrmType]) VALUES(1,1,3,'g','edit','*','D'),(1,2,3,'g','edit','*','A'),(1,1,3,'g','view','*','A'),(1,2,3,'g','view','*','R'),(1,1,3,'g','print','*','R')");
+			TestDb.Exec("INSERT INTO [RoleAppPrm]([RepId],[RoleId],[AppId],[AppPrmGUID],[AppPrmName],[RoleAppPrmToken],[RoleAppPrmType]) VALUES(1,1,3,'g','edit','*','D'),(1,2,3,'g','edit','*','A'),(1,1,3,'g','view','*','A'),(1,2,3,'g','view','*','R'),(1,1,3,'g','print','*','R'),(1,1,4,'g','share','*','A'),(1,2,3,'g','share','*','R')");
 			SdtApplicationSDT application = Application(context, 3, 0);
 			GXBaseCollection<SdtSessionRoleSDT> roles = Roles(context, 1, 2);
 			bool isOK = true;
@@ -100,9 +100,14 @@ namespace GeneXus.Security.API.Tests
 			Assert.True(isOK);
 			new gamcheckrolespermission(context).execute(Repository(context), roles, application, "print", "*", ref isOK);
 			Assert.False(isOK);
+			new gamcheckrolespermission(context).execute(Repository(context), roles, Application(context, 4, 3), "share", "*", ref isOK);
+			Assert.True(isOK);
 			TestDb.Exec("DELETE FROM [RoleAppPrm]");
 			new gamcheckrolespermission(context).execute(Repository(context), roles, application, "view", "*", ref isOK);
 			Assert.True(isOK);
+			isOK = false;
+			new gamcheckrolespermission(context).execute(Repository(context), Roles(context, 2), application, "view", "*", ref isOK);
+			Assert.False(isOK);
 		}
 
 		[Fact]

@@ -102,6 +102,9 @@ namespace GeneXus.Security.API.Tests
 			Assert.False(isOK);
 			Assert.Equal(3, errors.Item(1).gxTpr_Code);
 			Assert.Equal("", context.GetSession().Get("GAMConCli"));
+			context.GetSession().Set("GAMConCli", "{\"Name\":\"conA\",\"Repository\":\"rep-a\"}");
+			Assert.Equal(3, new setconnectioninternal(context).executeUdp(false, "", out isOK).Item(1).gxTpr_Code);
+			Assert.False(isOK);
 		}
 
 		[Fact]

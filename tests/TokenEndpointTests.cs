@@ -36,7 +36,7 @@ namespace GeneXus.Security.API.Tests
 			TestDb.Exec(@"INSERT INTO [Repository]([RepId],[RepGUID],[RepName],[RepNamespace],[RepKey],[RepAllowOauthAccess],[RepDefaultAutTypeName],[RepDefaultSecPolId]) VALUES(1,@p0,'Demo','demo','7d2f4c1a9b8e6d3c',1,'local',1);
 				INSERT INTO [AuthenticationType]([RepId],[AutTypeName],[AutTypeType]) VALUES(1,'local','GAMLocal');
 				INSERT INTO [RepositoryConnection]([ConName],[RepId]) VALUES('demo',1);
-				INSERT INTO [SecurityPolicy]([RepId],[SecPolId],[SecPolOauthTokenExpire]) VALUES(1,1,60);", Repository);
+				INSERT INTO [SecurityPolicy]([RepId],[SecPolId],[SecPolOauthTokenExpire]) VALUES(1,1,1440);", Repository);
 		}
 
 		/// <summary>Starts the example host on 127.0.0.1 and runs the calls against it.</summary>
@@ -68,7 +68,7 @@ namespace GeneXus.Security.API.Tests
 				(HttpStatusCode status, JsonElement body) = await Post(client, "demo-client:secret", "client_credentials", "demoapp.read");
 				Assert.Equal(HttpStatusCode.OK, status);
 				Assert.Equal("Bearer", body.GetProperty("token_type").GetString());
-				Assert.Equal(3600, body.GetProperty("expires_in").GetInt32());
+				Assert.Equal(86400, body.GetProperty("expires_in").GetInt32());
 				Assert.Equal("demoapp.read", body.GetProperty("scope").GetString());
 				string token = body.GetProperty("access_token").GetString();
 				Assert.Equal("A", TestDb.Scalar("SELECT [SesSts] FROM [Session] WHERE [SesToken]=@p0", token));
