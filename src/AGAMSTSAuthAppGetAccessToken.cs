@@ -42,7 +42,7 @@ namespace GeneXus.Security.API
 
 		public agamstsauthappgetaccesstoken( )
 		{
-			context = (IGxContext)(new GxContext());
+			context = new GxContext();
 			DataStoreUtil.LoadDataStores( context);
 			IsMain = true;
 			context.SetDefaultTheme("Modern", false);
@@ -98,7 +98,7 @@ namespace GeneXus.Security.API
 			if ( AV15Errors.Count > 0 )
 			{
 				AV14CodeService = 500;
-				AV16ErrorService.gxTpr_Error = ((SdtErrorSDT)AV15Errors.Item(1)).gxTpr_Message;
+				AV16ErrorService.gxTpr_Error = AV15Errors.Item(1).gxTpr_Message;
 				/* Execute user subroutine: 'RETURNERROR' */
 				S111 ();
 				if ( returnInSub )
@@ -132,7 +132,7 @@ namespace GeneXus.Security.API
 						{
 							// Token failures return the status and description chosen by the token
 							// procedure rather than a fixed code.
-							AV14CodeService = (short)(AV34StatusCode);
+							AV14CodeService = AV34StatusCode;
 							AV16ErrorService.gxTpr_Error = AV35StatusDsc;
 							/* Execute user subroutine: 'RETURNERROR' */
 							S111 ();

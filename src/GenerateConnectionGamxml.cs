@@ -14,7 +14,7 @@ namespace GeneXus.Security.API
 	{
 		public generateconnectiongamxml( )
 		{
-			context = (IGxContext)(new GxContext());
+			context = new GxContext();
 			DataStoreUtil.LoadDataStores( context);
 			IsMain = true;
 			context.SetDefaultTheme("Modern", false);

@@ -15,7 +15,7 @@ namespace GeneXus.Security.API
 	{
 		public usermemrolebc( )
 		{
-			context = (IGxContext)(new GxContext());
+			context = new GxContext();
 			DataStoreUtil.LoadDataStores( context);
 			IsMain = true;
 			context.SetDefaultTheme("Modern", false);

@@ -87,7 +87,7 @@ namespace GeneXus.Security.API
 			}
 			else if ( ! PasswordMatches( AV10LoginPar.gxTpr_Userpassword, AV23Salt, AV22Hash) )
 			{
-				AV24Retries = (int)(AV24Retries+1);
+				AV24Retries = AV24Retries+1;
 				/* Using cursor P00AL3 */
 				pr_default.execute(1, new Object[] {AV24Retries, AV20UserGUID});
 				pr_default.SmartCacheProvider.SetUpdated("User");

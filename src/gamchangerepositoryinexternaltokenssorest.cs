@@ -75,7 +75,7 @@ namespace GeneXus.Security.API
 			}
 			catch ( Exception e )
 			{
-				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", (Exception)(e));
+				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", e);
 				throw;
 			}
 		}
@@ -95,9 +95,9 @@ namespace GeneXus.Security.API
 				// that part, retargeted at the requested repository.
 				AV11GAMGenerateSSORestToken_SDT.gxTpr_Token = AV9aTokenSplit.GetString(1);
 				AV11GAMGenerateSSORestToken_SDT.gxTpr_Repositoryssorest = AV13RepositoryGUID;
-				// Reads position 3 of the parts returned by the identify step. The cast assumes
-				// that position exists and holds a string whenever identification succeeded.
-				AV11GAMGenerateSSORestToken_SDT.gxTpr_Clientidssorest = (string)AV18GAMArraySpecialToken.Item(3);
+				// Reads position 3 of the parts returned by the identify step. It assumes that
+				// position exists whenever identification succeeded.
+				AV11GAMGenerateSSORestToken_SDT.gxTpr_Clientidssorest = AV18GAMArraySpecialToken.Item(3);
 				GXt_char2 = AV15TokenSSORest;
 				new gamgenerateexternaltokenssorest(context ).execute(  AV10CacheRepository,  AV11GAMGenerateSSORestToken_SDT, out  GXt_char2) ;
 				AV15TokenSSORest = GXt_char2;

@@ -118,8 +118,8 @@ namespace GeneXus.Security.API
 			AV32GXV1 = 1;
 			while ( AV32GXV1 <= AV21Roles.Count )
 			{
-				AV27GAMCacheKey += "-"+StringUtil.Trim( StringUtil.Str( (decimal)(((SdtSessionRoleSDT)AV21Roles.Item(AV32GXV1)).gxTpr_Id), 12, 0));
-				AV32GXV1 = (int)(AV32GXV1+1);
+				AV27GAMCacheKey += "-"+StringUtil.Trim( StringUtil.Str( (decimal)(AV21Roles.Item(AV32GXV1).gxTpr_Id), 12, 0));
+				AV32GXV1 = AV32GXV1+1;
 			}
 			GXt_char1 = AV28GAMCacheValue;
 			new gamgetcache(context ).execute(  AV13CacheRepository, "com.genexus.gam.prmbyrole", AV29GAMChacheAdditionalName, ref  AV27GAMCacheKey, out  AV26Cache, out  GXt_char1) ;
@@ -128,7 +128,7 @@ namespace GeneXus.Security.API
 			// stored isOK flag is restored from the JSON.
 			if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV28GAMCacheValue)) )
 			{
-				((GxUserType)AV8CacheRolePrm).FromJSonString(AV28GAMCacheValue, null);
+				AV8CacheRolePrm.FromJSonString(AV28GAMCacheValue, null);
 				AV17isOK = AV8CacheRolePrm.gxTpr_Isok;
 			}
 			else
@@ -143,7 +143,7 @@ namespace GeneXus.Security.API
 				// roles cannot turn the result back to allowed.
 				while ( AV32GXV1 <= AV21Roles.Count )
 				{
-					AV20Role = ((SdtSessionRoleSDT)AV21Roles.Item(AV32GXV1));
+					AV20Role = AV21Roles.Item(AV32GXV1);
 					if ( AV13CacheRepository.gxTpr_Enabletracing > 0 )
 					{
 						context.StatusMessage( "GAMTrace-RepositoryId:"+StringUtil.Trim( StringUtil.Str( (decimal)(AV13CacheRepository.gxTpr_Id), 9, 0))+context.GetMessage( "   RoleId:", "")+StringUtil.Trim( StringUtil.Str( (decimal)(AV20Role.gxTpr_Id), 12, 0))+context.GetMessage( "   ApplicationId:", "")+StringUtil.Trim( StringUtil.Str( (decimal)(AV9Application.gxTpr_Id), 12, 0))+"   Permission:"+AV10ApplicationPermissionName);
@@ -240,13 +240,13 @@ namespace GeneXus.Security.API
 					{
 						break;
 					}
-					AV32GXV1 = (int)(AV32GXV1+1);
+					AV32GXV1 = AV32GXV1+1;
 				}
 				// The computed result is cached even when no row matched; isOK then keeps the
 				// caller's input value, and that value is stored.
 				AV8CacheRolePrm = new SdtCacheRolePrm(context);
 				AV8CacheRolePrm.gxTpr_Isok = AV17isOK;
-				AV28GAMCacheValue = ((GxUserType)AV8CacheRolePrm).ToJSonString(false, true);
+				AV28GAMCacheValue = AV8CacheRolePrm.ToJSonString(false, true);
 				new gamsetcache(context ).execute(  AV13CacheRepository, ref  AV26Cache, AV27GAMCacheKey, AV28GAMCacheValue) ;
 			}
 			if ( AV13CacheRepository.gxTpr_Enabletracing > 0 )

@@ -110,7 +110,7 @@ namespace GeneXus.Security.API
 			}
 			else
 			{
-				AV11OGUserAppExpire = (DateTime)(DateTime.MinValue);
+				AV11OGUserAppExpire = DateTime.MinValue;
 			}
 			// A code that is blank or all spaces counts as missing, and a new 64-character token
 			// is generated in its place.
@@ -134,8 +134,7 @@ namespace GeneXus.Security.API
 			A1RepId = AV8CacheRepository.gxTpr_Id;
 			A901OGUserAppCode = AV9GAMCreateOauthGrantAccessSDT.gxTpr_Accesscode;
 			A286UserGUID = AV9GAMCreateOauthGrantAccessSDT.gxTpr_Userguid;
-			// The application id is widened to long to fit the Decimal(12,0) parameter.
-			A131AppId = (long)(AV9GAMCreateOauthGrantAccessSDT.gxTpr_Applicationid);
+			A131AppId = AV9GAMCreateOauthGrantAccessSDT.gxTpr_Applicationid;
 			// New grants always start with status "A".
 			A1033OGUserAppStatus = "A";
 			A596AppPrmGUID = "";
@@ -148,7 +147,7 @@ namespace GeneXus.Security.API
 			A933OGUserAppGrantDate = AV10Now;
 			n933OGUserAppGrantDate = false;
 			// An unrevoked grant stores DateTime.MinValue, not NULL.
-			A906OGUserAppRevokedDate = (DateTime)(DateTime.MinValue);
+			A906OGUserAppRevokedDate = DateTime.MinValue;
 			n906OGUserAppRevokedDate = false;
 			A1032OGUserAppExpire = AV11OGUserAppExpire;
 			n1032OGUserAppExpire = false;
@@ -172,7 +171,7 @@ namespace GeneXus.Security.API
 			if ( (pr_default.getStatus(0) == 1) )
 			{
 				context.Gx_err = 1;
-				Gx_emsg = (String)(context.GetMessage( "GXM_noupdate", ""));
+				Gx_emsg = context.GetMessage( "GXM_noupdate", "");
 			}
 			else
 			{
@@ -205,23 +204,23 @@ namespace GeneXus.Security.API
 		/// </summary>
 		public override void initialize( )
 		{
-			AV10Now = (DateTime)(DateTime.MinValue);
-			AV11OGUserAppExpire = (DateTime)(DateTime.MinValue);
-			A1032OGUserAppExpire = (DateTime)(DateTime.MinValue);
+			AV10Now = DateTime.MinValue;
+			AV11OGUserAppExpire = DateTime.MinValue;
+			A1032OGUserAppExpire = DateTime.MinValue;
 			GXt_char1 = "";
-			GXt_dtime2 = (DateTime)(DateTime.MinValue);
+			GXt_dtime2 = DateTime.MinValue;
 			A901OGUserAppCode = "";
 			A286UserGUID = "";
 			A1033OGUserAppStatus = "";
 			A596AppPrmGUID = "";
 			A907OGUserAppSesToken = "";
 			A912OGUserAppRefreshToken = "";
-			A933OGUserAppGrantDate = (DateTime)(DateTime.MinValue);
-			A906OGUserAppRevokedDate = (DateTime)(DateTime.MinValue);
+			A933OGUserAppGrantDate = DateTime.MinValue;
+			A906OGUserAppRevokedDate = DateTime.MinValue;
 			A945OGUserAppCreUser = "";
-			A944OGUserAppCreDate = (DateTime)(DateTime.MinValue);
+			A944OGUserAppCreDate = DateTime.MinValue;
 			A947OGUserAppUpdUser = "";
-			A946OGUserAppUpdDate = (DateTime)(DateTime.MinValue);
+			A946OGUserAppUpdDate = DateTime.MinValue;
 			Gx_emsg = "";
 			// The GAM helper defines no cursors; all work goes through pr_default.
 			pr_gam = new DataStoreProvider(context, new gamcreateoauthgrantaccess__gam(),

@@ -104,8 +104,8 @@ namespace GeneXus.Security.API
             context.StatusMessage( "GAMTrace-==+++GAMExecuteEventRepositoryLoginFailed ====== START ---");
             context.StatusMessage( "GAMTrace-Parm1:" + StringUtil.Str( (decimal)(AV10CacheRepository.gxTpr_Id), 9, 0));
             context.StatusMessage( "GAMTrace-Parm2:" + AV25UserName);
-            context.StatusMessage( "GAMTrace-Parm3:" + ((GxUserType)AV19LoginTmpPar).ToJSonString(false, true));
-            context.StatusMessage( "GAMTrace-Parm4:" + ((GxUserType)AV22Session).ToJSonString(false, true));
+            context.StatusMessage( "GAMTrace-Parm3:" + AV19LoginTmpPar.ToJSonString(false, true));
+            context.StatusMessage( "GAMTrace-Parm4:" + AV22Session.ToJSonString(false, true));
             context.StatusMessage( "GAMTrace-Parm5:" + AV18LastErrors.ToJSonString(false));
          }
          // Only these two codes trigger the event. Every other failure returns an empty error
@@ -114,7 +114,7 @@ namespace GeneXus.Security.API
          AV34GXV1 = 1;
          while ( AV34GXV1 <= AV18LastErrors.Count )
          {
-            AV29OneError = ((SdtErrorSDT)AV18LastErrors.Item(AV34GXV1));
+            AV29OneError = AV18LastErrors.Item(AV34GXV1);
             // The loop stops at the first matching code, so duplicates of that code make no
             // difference.
             if ( ( AV29OneError.gxTpr_Code == 11 ) || ( AV29OneError.gxTpr_Code == 18 ) )
@@ -122,7 +122,7 @@ namespace GeneXus.Security.API
                AV30isErrorOK = true;
                if (true) break;
             }
-            AV34GXV1 = (int)(AV34GXV1+1);
+            AV34GXV1 = AV34GXV1+1;
          }
          if ( AV30isErrorOK )
          {
@@ -241,12 +241,12 @@ namespace GeneXus.Security.API
             }
             if ( AV10CacheRepository.gxTpr_Enabletracing > 0 )
             {
-               context.StatusMessage( "GAMTrace-GAMExecuteEventRepositoryLoginFailed - &FailedSession:" + ((GxUserType)AV14FailedSession).ToJSonString(false, true));
+               context.StatusMessage( "GAMTrace-GAMExecuteEventRepositoryLoginFailed - &FailedSession:" + AV14FailedSession.ToJSonString(false, true));
             }
             AV13ExecuteEventSubscriptions_IN = new SdtExecuteEventSubscriptions_IN(context);
             AV13ExecuteEventSubscriptions_IN.gxTpr_Event = "repository-loginfailed";
             // The second call actually delivers the event, with the session serialised as JSON.
-            AV13ExecuteEventSubscriptions_IN.gxTpr_Input_json = ((GxUserType)AV14FailedSession).ToJSonString(false, true);
+            AV13ExecuteEventSubscriptions_IN.gxTpr_Input_json = AV14FailedSession.ToJSonString(false, true);
             AV13ExecuteEventSubscriptions_IN.gxTpr_Onlycheck = false;
             new executeeventsubscriptions(context ).execute( AV10CacheRepository, AV13ExecuteEventSubscriptions_IN, out  AV12EventOutput, out  AV15isEventOK) ;
             if ( ( AV15isEventOK ) && ( StringUtil.Len( StringUtil.RTrim( AV12EventOutput)) > 0 ) )
@@ -283,7 +283,7 @@ namespace GeneXus.Security.API
          AV29OneError = new SdtErrorSDT(context);
          AV13ExecuteEventSubscriptions_IN = new SdtExecuteEventSubscriptions_IN(context);
          AV12EventOutput = "";
-         AV20Now = (DateTime)(DateTime.MinValue);
+         AV20Now = DateTime.MinValue;
          AV14FailedSession = new SdtSessionSDT(context);
          AV9AuthenticationTypeName = "";
          AV8AuthenticationType = new SdtCacheRepository_Authentication(context);

@@ -63,7 +63,7 @@ namespace GeneXus.Security.API
 			}
 			catch ( Exception e )
 			{
-				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", (Exception)(e));
+				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", e);
 				throw;
 			}
 		}
@@ -106,8 +106,8 @@ namespace GeneXus.Security.API
 			AV9RefreshToken = "" ;
 			AV10Token = "" ;
 			GXt_char1 = "" ;
-			AV12Now = (DateTime)(DateTime.MinValue) ;
-			GXt_dtime2 = (DateTime)(DateTime.MinValue) ;
+			AV12Now = DateTime.MinValue ;
+			GXt_dtime2 = DateTime.MinValue ;
 			context.Gx_err = 0;
 		}
 

@@ -70,7 +70,7 @@ namespace GeneXus.Security.API
 			}
 			catch ( Exception e )
 			{
-				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", (Exception)(e));
+				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", e);
 				throw;
 			}
 		}

@@ -118,7 +118,7 @@ namespace GeneXus.Security.API
             // matches, the result keeps its initial empty state.
             while ( AV15GXV1 <= AV11CacheRepository.gxTpr_Authentications.Count )
             {
-               AV12AuthenticationType = ((SdtCacheRepository_Authentication)AV11CacheRepository.gxTpr_Authentications.Item(AV15GXV1));
+               AV12AuthenticationType = AV11CacheRepository.gxTpr_Authentications.Item(AV15GXV1);
                // The input is trimmed and lower-cased but the stored name is not. A stored name
                // with capitals or spaces never matches, so "  Local " finds an entry only if it is
                // stored as "local".
@@ -135,7 +135,7 @@ namespace GeneXus.Security.API
                   // Stops at the first match, so if names repeat, the earliest entry wins.
                   break;
                }
-               AV15GXV1 = (int)(AV15GXV1+1);
+               AV15GXV1 = AV15GXV1+1;
             }
          }
          cleanup();

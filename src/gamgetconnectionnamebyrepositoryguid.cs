@@ -31,7 +31,7 @@ namespace GeneXus.Security.API
 		{
 			if ( AV8CacheRepository.gxTpr_Connections.Count > 0 )
 			{
-				AV9ConnectionName = StringUtil.Trim( ((SdtCacheConnectionSrv)AV8CacheRepository.gxTpr_Connections.Item(1)).gxTpr_Name);
+				AV9ConnectionName = StringUtil.Trim( AV8CacheRepository.gxTpr_Connections.Item(1).gxTpr_Name);
 			}
 			else
 			{

@@ -400,11 +400,11 @@ namespace GeneXus.Security.API
                         {
                            AV38SessionPar.gxTpr_Mode = "OTPFAILED";
                         }
-                        else if ( ((SdtErrorSDT)AV16AuthErrors.Item(1)).gxTpr_Code == 161 )
+                        else if ( AV16AuthErrors.Item(1).gxTpr_Code == 161 )
                         {
                            AV38SessionPar.gxTpr_Mode = "DATACOMPLETE";
                         }
-                        else if ( ( ((SdtErrorSDT)AV16AuthErrors.Item(1)).gxTpr_Code == 23 ) || ( ((SdtErrorSDT)AV16AuthErrors.Item(1)).gxTpr_Code == 24 ) )
+                        else if ( ( AV16AuthErrors.Item(1).gxTpr_Code == 23 ) || ( AV16AuthErrors.Item(1).gxTpr_Code == 24 ) )
                         {
                            AV38SessionPar.gxTpr_Mode = "MUSTCHANGEPWD";
                         }
@@ -588,7 +588,7 @@ namespace GeneXus.Security.API
             AV55Oauth20AccessTokenSDT = new SdtOauth20AccessTokenSDT(context);
             AV22Errors = new GeneXus.Utils.GXBaseCollection<SdtErrorSDT>(context, "ErrorSDT", "genexus.security");
             /* Local variables */
-            AV30Now = (DateTime)(DateTime.MinValue);
+            AV30Now = DateTime.MinValue;
             AV61GAMGeneralSettingSDT = new SdtGAMGeneralSettingSDT(context);
             AV43UserPassword = "";
             AV17AutType = "";

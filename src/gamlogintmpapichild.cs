@@ -231,10 +231,10 @@ namespace GeneXus.Security.API {
       public override void initialize( )
       {
          AV12Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
-         AV17Now = (DateTime)(DateTime.MinValue);
+         AV17Now = DateTime.MinValue;
          AV24ChildState = "";
          A1113LoginTmpTokenState = "";
-         A1120LoginTmpDateTime = (DateTime)(DateTime.MinValue);
+         A1120LoginTmpDateTime = DateTime.MinValue;
          A1121LoginTmpData = "";
          Gx_emsg = "";
          AV11Error = new SdtErrorSDT(context);

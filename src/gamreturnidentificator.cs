@@ -46,7 +46,7 @@ namespace GeneXus.Security.API
 		{
 			this.AV8RepId = aP0_RepId;
 			this.AV9GAMIdentificatorKey = aP1_GAMIdentificatorKey;
-			this.AV12Now = (DateTime)(aP2_Now);
+			this.AV12Now = aP2_Now;
 			this.AV10Id = 0 ;
 			initialize();
 			executePrivate();
@@ -71,7 +71,7 @@ namespace GeneXus.Security.API
 			objgamreturnidentificator = new gamreturnidentificator();
 			objgamreturnidentificator.AV8RepId = aP0_RepId;
 			objgamreturnidentificator.AV9GAMIdentificatorKey = aP1_GAMIdentificatorKey;
-			objgamreturnidentificator.AV12Now = (DateTime)(aP2_Now);
+			objgamreturnidentificator.AV12Now = aP2_Now;
 			objgamreturnidentificator.AV10Id = 0 ;
 			objgamreturnidentificator.context.SetSubmitInitialConfig(context);
 			objgamreturnidentificator.initialize();
@@ -171,7 +171,7 @@ namespace GeneXus.Security.API
 					AV16GXLvl19 = 1;
 					// For example, a RepNumLast of 7 yields id 8. The row then stores 8 together
 					// with AV12Now as the date the number was handed out.
-					AV10Id = (long)(A364RepNumLast+1);
+					AV10Id = A364RepNumLast+1;
 					A365RepNumDate = AV12Now;
 					A364RepNumLast = AV10Id;
 					pr_default.execute(4, new Object[] {A364RepNumLast, A365RepNumDate, A1RepId, A363RepNumId});
@@ -222,7 +222,7 @@ namespace GeneXus.Security.API
 					AV17GXLvl36 = 1;
 					// The Role numbering uses the same increment-and-store step: last plus one,
 					// stamped with AV12Now.
-					AV10Id = (long)(A364RepNumLast+1);
+					AV10Id = A364RepNumLast+1;
 					A365RepNumDate = AV12Now;
 					A364RepNumLast = AV10Id;
 					pr_default.execute(7, new Object[] {A364RepNumLast, A365RepNumDate, A1RepId, A363RepNumId});
@@ -266,7 +266,7 @@ namespace GeneXus.Security.API
 					AV18GXLvl53 = 1;
 					// The AppType numbering uses the same increment-and-store step as the other
 					// per-repository keys.
-					AV10Id = (long)(A364RepNumLast+1);
+					AV10Id = A364RepNumLast+1;
 					A365RepNumDate = AV12Now;
 					A364RepNumLast = AV10Id;
 					pr_default.execute(10, new Object[] {A364RepNumLast, A365RepNumDate, A1RepId, A363RepNumId});
@@ -310,7 +310,7 @@ namespace GeneXus.Security.API
 					AV19GXLvl70 = 1;
 					// The Application numbering uses the same increment-and-store step as the
 					// other per-repository keys.
-					AV10Id = (long)(A364RepNumLast+1);
+					AV10Id = A364RepNumLast+1;
 					A365RepNumDate = AV12Now;
 					A364RepNumLast = AV10Id;
 					pr_default.execute(13, new Object[] {A364RepNumLast, A365RepNumDate, A1RepId, A363RepNumId});
@@ -374,7 +374,7 @@ namespace GeneXus.Security.API
 			P000911_A364RepNumLast = new long[1] ;
 			P000911_A365RepNumDate = new DateTime[] {DateTime.MinValue} ;
 			A363RepNumId = "";
-			A365RepNumDate = (DateTime)(DateTime.MinValue);
+			A365RepNumDate = DateTime.MinValue;
 			P000921_A363RepNumId = new string[] {""} ;
 			P000921_A1RepId = new int[1] ;
 			P000921_A364RepNumLast = new long[1] ;

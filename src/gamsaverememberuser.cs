@@ -112,7 +112,7 @@ namespace GeneXus.Security.API
 				AV13String = AV15WebSession.Get("GAMConCli");
 				if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV13String)) )
 				{
-					((GxUserType)AV9ConnectionCli).FromJSonString(AV13String, null);
+					AV9ConnectionCli.FromJSonString(AV13String, null);
 				}
 				// The connection-client name stays in plain text ahead of the encrypted part,
 				// giving "<name>;<encrypted>". If the session has no "GAMConCli" entry, the name
@@ -141,7 +141,7 @@ namespace GeneXus.Security.API
 		public override void initialize( )
 		{
 			AV14Text = "";
-			AV11ExpDate = (DateTime)(DateTime.MinValue);
+			AV11ExpDate = DateTime.MinValue;
 			Gx_date = DateTime.MinValue;
 			AV13String = "";
 			AV15WebSession = context.GetSession();

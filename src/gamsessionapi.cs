@@ -140,10 +140,10 @@ namespace GeneXus.Security.API
 			while ( AV23GXV1 <= AV22UserRoles.Count )
 			{
 				AV24SessionRole = new SdtSessionRoleSDT(context);
-				AV24SessionRole.gxTpr_Id = ((SdtRoleSDT)AV22UserRoles.Item(AV23GXV1)).gxTpr_Id;
+				AV24SessionRole.gxTpr_Id = AV22UserRoles.Item(AV23GXV1).gxTpr_Id;
 				AV10Session.gxTpr_Roles.Add(AV24SessionRole, 0);
 				AV10Session.gxTpr_Permissiontoken += StringUtil.Trim( StringUtil.Str( (decimal)(AV24SessionRole.gxTpr_Id), 12, 0))+";";
-				AV23GXV1 = (int)(AV23GXV1+1);
+				AV23GXV1 = AV23GXV1+1;
 			}
 			AV10Session.gxTpr_Isanonymous = ( StringUtil.Len( StringUtil.Trim( AV9SessionPar.gxTpr_User.gxTpr_Guid)) == 0 ) || ( StringUtil.StrCmp(StringUtil.Trim( AV9SessionPar.gxTpr_User.gxTpr_Guid), StringUtil.Trim( AV8CacheRepository.gxTpr_Anonymoususerguid)) == 0 ) || AV9SessionPar.gxTpr_User.gxTpr_Isautoregistereduser;
 			AV10Session.gxTpr_Securitypolicy = AV18SecurityPolicy;

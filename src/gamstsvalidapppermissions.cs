@@ -109,7 +109,7 @@ namespace GeneXus.Security.API
          {
             context.StatusMessage( "GAMTrace-==+++GAMSTSValidAppPermissions ====== START ---");
             context.StatusMessage( "GAMTrace-Parm1:" + StringUtil.Str( (decimal)(AV10CacheRepository.gxTpr_Id), 9, 0));
-            context.StatusMessage( "GAMTrace-Parm2:" + ((GxUserType)AV15Session).ToJSonString(false, true));
+            context.StatusMessage( "GAMTrace-Parm2:" + AV15Session.ToJSonString(false, true));
             context.StatusMessage( "GAMTrace-Parm3:" + AV19Scope);
          }
          // False is the default. A scope that fails to parse, or parses to zero permissions,
@@ -172,7 +172,7 @@ namespace GeneXus.Security.API
                      AV18isOk = false ;
                      if (true) break;
                   }
-                  AV22GXV1 = (int)(AV22GXV1+1);
+                  AV22GXV1 = AV22GXV1+1;
                }
             }
          }

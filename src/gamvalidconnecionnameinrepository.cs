@@ -94,7 +94,7 @@ namespace GeneXus.Security.API
             AV22GXV1 = 1;
             while ( AV22GXV1 <= AV19CacheRepository.gxTpr_Connections.Count )
             {
-               AV18ConnectionSrv = ((SdtCacheConnectionSrv)(AV19CacheRepository.gxTpr_Connections.Item(AV22GXV1)));
+               AV18ConnectionSrv = AV19CacheRepository.gxTpr_Connections.Item(AV22GXV1);
                // Names are compared case-insensitively, so "Main" and "MAIN" match.
                if ( StringUtil.StrCmp(StringUtil.Lower( AV18ConnectionSrv.gxTpr_Name), StringUtil.Lower( AV17CacheConnectionCli.gxTpr_Name)) == 0 )
                {
@@ -102,7 +102,7 @@ namespace GeneXus.Security.API
                   AV16CacheConnectionSrv = AV18ConnectionSrv;
                   if (true) break;
                }
-               AV22GXV1 = (int)(AV22GXV1+1);
+               AV22GXV1 = AV22GXV1+1;
             }
             // initialize leaves an empty connection object, so a blank name here means no match
             // was found and code 30 is reported.

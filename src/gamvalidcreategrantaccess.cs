@@ -427,7 +427,7 @@ namespace GeneXus.Security.API {
 		public override void initialize( )
 		{
 			AV13Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
-			AV17Now = (DateTime)(DateTime.MinValue);
+			AV17Now = DateTime.MinValue;
 			scmdbuf = "";
 			P00C42_A1033OGUserAppStatus = new string[] {""} ;
 			P00C42_A131AppId = new long[1] ;
@@ -443,14 +443,14 @@ namespace GeneXus.Security.API {
 			A1033OGUserAppStatus = "";
 			A286UserGUID = "";
 			A901OGUserAppCode = "";
-			A1032OGUserAppExpire = (DateTime)(DateTime.MinValue);
-			A906OGUserAppRevokedDate = (DateTime)(DateTime.MinValue);
+			A1032OGUserAppExpire = DateTime.MinValue;
+			A906OGUserAppRevokedDate = DateTime.MinValue;
 			A907OGUserAppSesToken = "";
 			AV26OGUserAppCode = "";
 			AV23AccessTokenOLD = "";
 			AV27GAMCreateOauthGrantAccessSDT = new SdtGAMCreateOauthGrantAccessSDT(context);
 			AV21SessionPar = new SdtAPISessionParSDT(context);
-			A946OGUserAppUpdDate = (DateTime)(DateTime.MinValue);
+			A946OGUserAppUpdDate = DateTime.MinValue;
 			A947OGUserAppUpdUser = "";
 			A912OGUserAppRefreshToken = "";
 			AV12Error = new SdtErrorSDT(context);

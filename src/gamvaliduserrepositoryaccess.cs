@@ -72,7 +72,7 @@ namespace GeneXus.Security.API
 			}
 			catch ( Exception e )
 			{
-				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", (Exception)(e));
+				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", e);
 				throw;
 			}
 		}

@@ -320,7 +320,7 @@ namespace GeneXus.Security.API
       public override void initialize( )
       {
          AV16Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
-         AV21Now = (DateTime)(DateTime.MinValue);
+         AV21Now = DateTime.MinValue;
          AV22OauthToken = "";
          AV8AppClientID = "";
          AV27Token = "";
@@ -336,7 +336,7 @@ namespace GeneXus.Security.API
          AV18IPAddress = "";
          AV14CurrentURL = "";
          GXt_char2 = "";
-         GXt_dtime4 = (DateTime)(DateTime.MinValue);
+         GXt_dtime4 = DateTime.MinValue;
          AV28User = new SdtUserSDT(context);
          // The buffer order must match the column order written in getResults for cursor 0.
          pr_default = new DataStoreProvider(context, new gamvalidwebsessionindb__default(),

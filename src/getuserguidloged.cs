@@ -60,7 +60,7 @@ namespace GeneXus.Security.API
 			catch ( Exception e )
 			{
 				// Logs the failure and then rethrows, so the submitted job still fails.
-				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", (Exception)(e));
+				GXUtil.SaveToEventLog("GeneXus 18 U2 - Trunk", e);
 				throw;
 			}
 		}
