@@ -7,7 +7,7 @@ using GeneXus.Procedure;
 using GeneXus.Utils;
 namespace GeneXus.Security.API
 {
-	public partial class gamendsessionsbytoken__default : DataStoreHelperBase, IDataStoreHelper
+	public class gamendsessionsbytoken__default : DataStoreHelperBase, IDataStoreHelper
 	{
 		/// <summary>
 		/// Copies the single row read by cursor 3 into the caller's buffers in column order:

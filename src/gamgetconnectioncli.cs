@@ -102,7 +102,7 @@ namespace GeneXus.Security.API
             AV13ConnectionCli.FromJSonString(AV16String, null);
          }
          // The rest runs only when no usable connection name came from the session.
-         if ( ( StringUtil.Len( StringUtil.RTrim( AV13ConnectionCli.gxTpr_Name)) == 0 ) || ( StringUtil.Len( StringUtil.RTrim( AV13ConnectionCli.gxTpr_Name)) == 0 ) )
+         if ( StringUtil.Len( StringUtil.RTrim( AV13ConnectionCli.gxTpr_Name)) == 0 )
          {
             if ( StringUtil.Len( StringUtil.RTrim( AV23ForceRepGUID)) > 0 )
             {
@@ -200,7 +200,6 @@ namespace GeneXus.Security.API
          Gx_date = DateTime.MinValue;
          AV22Errors2 = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
          AV12ConName = "";
-         Gx_date = DateTimeUtil.Today( context);
          Gx_date = DateTimeUtil.Today( context);
          context.Gx_err = 0;
       }

@@ -148,7 +148,6 @@ namespace GeneXus.Security.API
 			AV9ConnectionCli = new SdtCacheConnectionCli(context);
 			AV10Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
 			Gx_date = DateTimeUtil.Today( context);
-			Gx_date = DateTimeUtil.Today( context);
 			context.Gx_err = 0;
 		}
 

@@ -23,8 +23,7 @@ namespace GeneXus.Security.API
       {
          cursorDefinitions();
          // Always an empty array, matching the zero cursor definitions.
-         Cursor[] cursors = new Cursor[0];
-         return cursors ;
+         return new Cursor[0];
       }
       private void cursorDefinitions()
       {

@@ -28,51 +28,44 @@ namespace GeneXus.Security.API
 		}
 		private void executePrivate()
 		{
-			if ( true )
+			if ( AV9CacheRepository.gxTpr_Enabletracing > 0 )
 			{
-				if ( AV9CacheRepository.gxTpr_Enabletracing > 0 )
+				context.StatusMessage( "GAMTrace-==+++GAMSTSValidAccessTokenRequest ====== START ---");
+			}
+			AV15Ok = false;
+			// Checks run in this order: method, content type, grant type, Basic header, then
+			// scope. The first check that fails sets the error code. Only a wrong grant type
+			// gets "unsupported_grant_type"; every other failure gets "invalid_request".
+			if ( StringUtil.StrCmp(AV14HttpRequest.Method, "POST") == 0 )
+			{
+				AV11ContentType = AV14HttpRequest.GetHeader("Content-Type");
+				// This is an exact string comparison. A header such as
+				// "application/x-www-form-urlencoded; charset=utf-8" does not match and fails
+				// the request.
+				if ( StringUtil.StrCmp(AV11ContentType, "application/x-www-form-urlencoded") == 0 )
 				{
-					context.StatusMessage( "GAMTrace-==+++GAMSTSValidAccessTokenRequest ====== START ---");
-				}
-				AV15Ok = false;
-				// Checks run in this order: method, content type, grant type, Basic header, then
-				// scope. The first check that fails sets the error code. Only a wrong grant type
-				// gets "unsupported_grant_type"; every other failure gets "invalid_request".
-				if ( StringUtil.StrCmp(AV14HttpRequest.Method, "POST") == 0 )
-				{
-					AV11ContentType = AV14HttpRequest.GetHeader("Content-Type");
-					// This is an exact string comparison. A header such as
-					// "application/x-www-form-urlencoded; charset=utf-8" does not match and fails
-					// the request.
-					if ( StringUtil.StrCmp(AV11ContentType, "application/x-www-form-urlencoded") == 0 )
+					AV13GrantType = AV14HttpRequest.GetValue("grant_type");
+					// The grant type is trimmed before comparing, so surrounding spaces are
+					// tolerated but case is not.
+					if ( StringUtil.StrCmp(StringUtil.Trim( AV13GrantType), "client_credentials") == 0 )
 					{
-						AV13GrantType = AV14HttpRequest.GetValue("grant_type");
-						// The grant type is trimmed before comparing, so surrounding spaces are
-						// tolerated but case is not.
-						if ( StringUtil.StrCmp(StringUtil.Trim( AV13GrantType), "client_credentials") == 0 )
+						AV8Authorization = AV14HttpRequest.GetHeader("Authorization");
+						// The prefix must be "Basic" followed by one space, with that exact
+						// case.
+						if ( StringUtil.StartsWith( AV8Authorization, "Basic ") )
 						{
-							AV8Authorization = AV14HttpRequest.GetHeader("Authorization");
-							// The prefix must be "Basic" followed by one space, with that exact
-							// case.
-							if ( StringUtil.StartsWith( AV8Authorization, "Basic ") )
+							// The client id and password are parsed before the scope is
+							// checked. They are still returned when the scope check then fails
+							// and Ok stays false.
+							new gamstsparsebasicheader(context ).execute(  AV8Authorization, out  AV10ClientId, out  AV22UserPassword) ;
+							AV21Scope = AV14HttpRequest.GetValue("scope");
+							// A scope that is empty or only trailing blanks is rejected before
+							// gamstsvalidscopes is called.
+							if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV21Scope)) )
 							{
-								// The client id and password are parsed before the scope is
-								// checked. They are still returned when the scope check then fails
-								// and Ok stays false.
-								new gamstsparsebasicheader(context ).execute(  AV8Authorization, out  AV10ClientId, out  AV22UserPassword) ;
-								AV21Scope = AV14HttpRequest.GetValue("scope");
-								// A scope that is empty or only trailing blanks is rejected before
-								// gamstsvalidscopes is called.
-								if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV21Scope)) )
+								if ( new gamstsvalidscopes(context).executeUdp( AV21Scope) )
 								{
-									if ( new gamstsvalidscopes(context).executeUdp( AV21Scope) )
-									{
-										AV15Ok = true;
-									}
-									else
-									{
-										AV12Error.gxTpr_Error = "invalid_request";
-									}
+									AV15Ok = true;
 								}
 								else
 								{
@@ -86,29 +79,33 @@ namespace GeneXus.Security.API
 						}
 						else
 						{
-							AV12Error.gxTpr_Error = "unsupported_grant_type";
+							AV12Error.gxTpr_Error = "invalid_request";
 						}
 					}
 					else
 					{
-						AV12Error.gxTpr_Error = "invalid_request";
+						AV12Error.gxTpr_Error = "unsupported_grant_type";
 					}
 				}
 				else
 				{
 					AV12Error.gxTpr_Error = "invalid_request";
 				}
-				// The trace covers the content type, grant type, client id, scope and result, but
-				// never the password.
-				if ( AV9CacheRepository.gxTpr_Enabletracing > 0 )
-				{
-					context.StatusMessage( "GAMTrace-&ContentType:" + StringUtil.Trim( AV11ContentType));
-					context.StatusMessage( "GAMTrace-&GrantType:" + StringUtil.Trim( AV13GrantType));
-					context.StatusMessage( "GAMTrace-&ClientId:" + StringUtil.Trim( AV10ClientId));
-					context.StatusMessage( "GAMTrace-&Scope:" + StringUtil.Trim( AV21Scope));
-					context.StatusMessage( "GAMTrace-&Ok:" + StringUtil.BoolToStr( AV15Ok));
-					context.StatusMessage( "GAMTrace-==+++GAMSTSValidAccessTokenRequest ====== END ---");
-				}
+			}
+			else
+			{
+				AV12Error.gxTpr_Error = "invalid_request";
+			}
+			// The trace covers the content type, grant type, client id, scope and result, but
+			// never the password.
+			if ( AV9CacheRepository.gxTpr_Enabletracing > 0 )
+			{
+				context.StatusMessage( "GAMTrace-&ContentType:" + StringUtil.Trim( AV11ContentType));
+				context.StatusMessage( "GAMTrace-&GrantType:" + StringUtil.Trim( AV13GrantType));
+				context.StatusMessage( "GAMTrace-&ClientId:" + StringUtil.Trim( AV10ClientId));
+				context.StatusMessage( "GAMTrace-&Scope:" + StringUtil.Trim( AV21Scope));
+				context.StatusMessage( "GAMTrace-&Ok:" + StringUtil.BoolToStr( AV15Ok));
+				context.StatusMessage( "GAMTrace-==+++GAMSTSValidAccessTokenRequest ====== END ---");
 			}
 			cleanup();
 		}

@@ -3,7 +3,6 @@ using GeneXus;
 using GeneXus.Application;
 using GeneXus.Cache;
 using GeneXus.Data;
-using GeneXus.Data;
 using GeneXus.Data.ADO;
 using GeneXus.Data.NTier;
 using GeneXus.Data.NTier.ADO;

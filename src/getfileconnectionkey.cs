@@ -26,50 +26,47 @@ namespace GeneXus.Security.API
 		}
 		private void executePrivate()
 		{
-			if ( true )
+			GXt_char1 = AV11FileName;
+			// Fills the general settings, which includes the tracing flag, and returns the
+			// directory. "connection.gam" is appended to it directly, so no separator is added
+			// here.
+			new getpathfilesgam(context ).execute( ref AV15GAMGeneralSettingSDT, out  GXt_char1) ;
+			AV11FileName = GXt_char1;
+			AV11FileName += "connection.gam";
+			AV16Message = "&FileName: " + AV11FileName;
+			/* Execute user subroutine: 'MESSAGE' */
+			S111 ();
+			if ( returnInSub )
 			{
-				GXt_char1 = AV11FileName;
-				// Fills the general settings, which includes the tracing flag, and returns the
-				// directory. "connection.gam" is appended to it directly, so no separator is added
-				// here.
-				new getpathfilesgam(context ).execute( ref AV15GAMGeneralSettingSDT, out  GXt_char1) ;
-				AV11FileName = GXt_char1;
-				AV11FileName += "connection.gam";
-				AV16Message = "&FileName: " + AV11FileName;
-				/* Execute user subroutine: 'MESSAGE' */
-				S111 ();
-				if ( returnInSub )
-				{
-					cleanup();
-					return;
-				}
-				// The tracing flag is only meaningful after getpathfilesgam has filled the
-				// settings object above.
-				if ( AV15GAMGeneralSettingSDT.gxTpr_Enabletracing > 0 )
-				{
-					new gamgetstacktrace(context ).execute();
-				}
-				AV19XMLReader.Open(AV11FileName);
-				// Only the first node read after the "Connection" element is checked. If its name
-				// is not "key", the key stays empty.
-				AV19XMLReader.ReadType(1, "Connection");
-				AV19XMLReader.Read();
-				if ( StringUtil.StrCmp(AV19XMLReader.Name, "key") == 0 )
-				{
-					AV17SysConnCfgKey = AV19XMLReader.Value;
-				}
-				AV19XMLReader.Close();
-				// Surrounding whitespace from the file is dropped, so a key written on its own
-				// indented line still compares exactly.
-				AV17SysConnCfgKey = StringUtil.Trim( AV17SysConnCfgKey);
-				AV16Message = "&SysConnCfgKey: " + AV17SysConnCfgKey;
-				/* Execute user subroutine: 'MESSAGE' */
-				S111 ();
-				if ( returnInSub )
-				{
-					cleanup();
-					return;
-				}
+				cleanup();
+				return;
+			}
+			// The tracing flag is only meaningful after getpathfilesgam has filled the
+			// settings object above.
+			if ( AV15GAMGeneralSettingSDT.gxTpr_Enabletracing > 0 )
+			{
+				new gamgetstacktrace(context ).execute();
+			}
+			AV19XMLReader.Open(AV11FileName);
+			// Only the first node read after the "Connection" element is checked. If its name
+			// is not "key", the key stays empty.
+			AV19XMLReader.ReadType(1, "Connection");
+			AV19XMLReader.Read();
+			if ( StringUtil.StrCmp(AV19XMLReader.Name, "key") == 0 )
+			{
+				AV17SysConnCfgKey = AV19XMLReader.Value;
+			}
+			AV19XMLReader.Close();
+			// Surrounding whitespace from the file is dropped, so a key written on its own
+			// indented line still compares exactly.
+			AV17SysConnCfgKey = StringUtil.Trim( AV17SysConnCfgKey);
+			AV16Message = "&SysConnCfgKey: " + AV17SysConnCfgKey;
+			/* Execute user subroutine: 'MESSAGE' */
+			S111 ();
+			if ( returnInSub )
+			{
+				cleanup();
+				return;
 			}
 			cleanup();
 		}

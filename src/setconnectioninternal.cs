@@ -84,8 +84,7 @@ namespace GeneXus.Security.API
       {
          try
          {
-            setconnectioninternal stateInfoInner = (setconnectioninternal)stateInfo;
-            stateInfoInner.executePrivate();
+            ((setconnectioninternal)stateInfo).executePrivate();
          }
          catch ( Exception e )
          {
@@ -266,7 +265,6 @@ namespace GeneXus.Security.API
                            A286UserGUID = P00L63_A286UserGUID[0] ;
                            n286UserGUID = P00L63_n286UserGUID[0] ;
                            A276SesToken = P00L63_A276SesToken[0] ;
-                           A285RepGUID = P00L63_A285RepGUID[0] ;
                            A285RepGUID = P00L63_A285RepGUID[0] ;
                            AV38OLDRepGUID = A285RepGUID;
                            /* Exit For each command. Update data (if necessary), close cursors & exit. */
