@@ -24,31 +24,31 @@ namespace GeneXus.Security.API
 			IsMain = false;
 		}
 
-		public void execute( out string aP0_UserLogin )
+		public void execute( out string aP0_UserGUID )
 		{
-			this.AV8UserLogin = "" ;
+			this.AV8UserGUID = "" ;
 			initialize();
 			executePrivate();
-			aP0_UserLogin=this.AV8UserLogin;
+			aP0_UserGUID=this.AV8UserGUID;
 		}
 
 		public string executeUdp( )
 		{
-			execute(out aP0_UserLogin);
-			return AV8UserLogin ;
+			execute(out aP0_UserGUID);
+			return AV8UserGUID ;
 		}
 
-		public void executeSubmit( out string aP0_UserLogin )
+		public void executeSubmit( out string aP0_UserGUID )
 		{
 			getuserguidloged objgetuserguidloged;
 			objgetuserguidloged = new getuserguidloged();
-			objgetuserguidloged.AV8UserLogin = "" ;
+			objgetuserguidloged.AV8UserGUID = "" ;
 			objgetuserguidloged.context.SetSubmitInitialConfig(context);
 			objgetuserguidloged.initialize();
 			// The job runs on a fresh instance, while the out value is read from this instance and
 			// is always the empty string. Callers cannot receive the result through this path.
 			Submit( executePrivateCatch,objgetuserguidloged);
-			aP0_UserLogin=this.AV8UserLogin;
+			aP0_UserGUID=this.AV8UserGUID;
 		}
 
 		void executePrivateCatch( object stateInfo )
@@ -67,7 +67,7 @@ namespace GeneXus.Security.API
 
 		void executePrivate( )
 		{
-			AV8UserLogin = "" ;
+			AV8UserGUID = "" ;
 			GXt_SdtSessionSDT1 = AV13Session;
 			// Fills the temporary and copies it back, so a session object replaced by the callee
 			// is still picked up.
@@ -78,7 +78,7 @@ namespace GeneXus.Security.API
 			// user.
 			if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV13Session.gxTpr_Token)) )
 			{
-				AV8UserLogin = AV13Session.gxTpr_User.gxTpr_Guid;
+				AV8UserGUID = AV13Session.gxTpr_User.gxTpr_Guid;
 			}
 			cleanup();
 		}
@@ -101,14 +101,14 @@ namespace GeneXus.Security.API
 
 		public override void initialize( )
 		{
-			AV8UserLogin = "" ;
+			AV8UserGUID = "" ;
 			AV13Session = new SdtSessionSDT(context);
 			GXt_SdtSessionSDT1 = new SdtSessionSDT(context);
 			context.Gx_err = 0;
 		}
 
-		private string AV8UserLogin ;
-		private string aP0_UserLogin ;
+		private string AV8UserGUID ;
+		private string aP0_UserGUID ;
 		private SdtSessionSDT AV13Session ;
 		private SdtSessionSDT GXt_SdtSessionSDT1 ;
 	}
