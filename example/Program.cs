@@ -1,4 +1,4 @@
-// The start: creates the database from Schema.sql when the GAM_DATABASE file (default gam.db) is
+// Example host: creates the database from Schema.sql when the GAM_DATABASE file (default gam.db) is
 // missing, then serves the token endpoint on the address given with --urls.
 using System;
 using System.IO;

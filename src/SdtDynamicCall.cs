@@ -12,7 +12,7 @@ namespace GeneXus.Security.API
 	/// the input JSON string; the string it returns is the output JSON. When the class or method
 	/// is missing or the call throws, the result is false and the output is an error JSON
 	/// ({"Error": text}, as SdtGAMExternalErrorSDT reads it). The file name and the flag (false
-	/// at the one call) are not used: only loaded assemblies are searched.
+	/// at both calls) are not used: only loaded assemblies are searched.
 	/// </summary>
 	public class SdtDynamicCall
 	{

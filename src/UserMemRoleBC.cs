@@ -95,8 +95,8 @@ namespace GeneXus.Security.API
 
 		void executePrivate( )
 		{
-			// Mode names are compared exactly, so "insert" or "Insert " falls through to the
-			// unsupported branch.
+			// Mode names are compared case-sensitively (trailing blanks aside), so "insert" falls
+			// through to the unsupported branch.
 			if ( StringUtil.StrCmp(AV9APIMode, "Insert") == 0 )
 			{
 				AV12UserMemRoleBC.Save();

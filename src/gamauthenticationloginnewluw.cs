@@ -15,7 +15,7 @@ namespace GeneXus.Security.API
 	/// the policy's maximum (when above 0) error 18; each wrong password is counted and a right one
 	/// resets the count. On success it returns the user, its security policy and the
 	/// authentication type from the cached repository. Passwords are kept as a PBKDF2-HMAC-SHA256
-	/// hash (10000 iterations, 32 bytes) of a salt, both as lowercase hex.
+	/// hash (10000 iterations, 32 bytes) of the password with a salt, both as lowercase hex.
 	/// </summary>
 	public class gamauthenticationloginnewluw : GXProcedure
 	{

@@ -219,9 +219,9 @@ namespace GeneXus.Security.API
 						}
 						else if ( StringUtil.StrCmp(A315RoleAppPrmType, "R") == 0 )
 						{
-							// "R" clears the result only when no earlier row of this call, on any
-							// role, has allowed, so an allow on one role outlasts an "R" on a
-							// later one.
+							// "R" clears the result only when no earlier row on the application
+							// itself, on any role, has allowed, so such an allow outlasts an "R"
+							// on a later role.
 							if ( ! AV25isAllow )
 							{
 								AV17isOK = false;

@@ -54,8 +54,8 @@ namespace GeneXus.Security.API
 		public SdtGAMCreateOauthGrantAccessSDT executeUdp( SdtCacheRepository aP0_CacheRepository ,
 														   SdtSecurityPolicySDT aP1_SecurityPolicy )
 		{
-			// The ref argument is the private field, which is never set, so a null SDT is passed
-			// and only a blank one is valid here.
+			// The ref argument is the private field: null on the first call, afterwards the SDT that
+			// the previous call wrote back into it.
 			execute(aP0_CacheRepository, aP1_SecurityPolicy, ref aP2_GAMCreateOauthGrantAccessSDT);
 			return AV9GAMCreateOauthGrantAccessSDT ;
 		}
@@ -102,8 +102,8 @@ namespace GeneXus.Security.API
 			}
 			AV10Now = DateTimeUtil.Now( context);
 			// A zero or negative policy value means no expiry, which is stored as
-			// DateTime.MinValue. For example, 300 with Now at 10:00:00 gives 10:05:00, assuming
-			// TAdd counts seconds.
+			// DateTime.MinValue. For example, 300 with Now at 10:00:00 gives 10:05:00 (TAdd adds
+			// seconds).
 			if ( AV12SecurityPolicy.gxTpr_Oauthaccesscodeexpire > 0 )
 			{
 				AV11OGUserAppExpire = DateTimeUtil.TAdd( AV10Now, AV12SecurityPolicy.gxTpr_Oauthaccesscodeexpire);

@@ -12,7 +12,7 @@ namespace GeneXus.Security.API
 	/// loses it. With a parent token it also ends the user's parent session (found by token and user,
 	/// in whatever repository) and the user's sessions whose external token is that parent token.
 	/// Sessions already finished ("F") or failed ("R") are left alone. The helper's cursors that end
-	/// sessions of every type at once (P00J14, P00J18, P00J111) are not needed.
+	/// sessions of every type at once (P00J14, P00J18, P00J111) are not used.
 	/// </summary>
 	public class gamendsessionsbytoken : GXProcedure
 	{

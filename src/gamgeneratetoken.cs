@@ -7,7 +7,7 @@ namespace GeneXus.Security.API
 {
 	/// <summary>
 	/// Returns a new random token of letters and digits, of the requested length but never shorter
-	/// than a GUID's 36 characters (the refresh token keeps 36 of a 32-character request), and the
+	/// than a GUID's 36 characters (so gamgeneraterefreshtoken, asking for 32, gets 36), and the
 	/// current time in Now when Now comes in empty.
 	/// </summary>
 	public class gamgeneratetoken : GXProcedure

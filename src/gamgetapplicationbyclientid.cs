@@ -88,8 +88,8 @@ namespace GeneXus.Security.API
 			AV12Application = GXt_SdtApplicationSDT1;
 			// An empty application GUID after the cache lookup means no application has this
 			// client id, so error 236 is raised with the client id formatted into its message. The
-			// repository id 0 and the empty string passed to the lookup select the search by
-			// client id alone.
+			// application id 0 and the empty application GUID passed to the lookup select the search
+			// by client id alone.
 			if ( ! String.IsNullOrEmpty(StringUtil.RTrim( AV12Application.gxTpr_Guid)) )
 			{
 				// Any date other than MinValue marks the client as revoked and raises error 111.

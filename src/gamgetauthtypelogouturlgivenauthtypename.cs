@@ -120,8 +120,8 @@ namespace GeneXus.Security.API
             {
                AV12AuthenticationType = AV11CacheRepository.gxTpr_Authentications.Item(AV15GXV1);
                // The input is trimmed and lower-cased but the stored name is not. A stored name
-               // with capitals or spaces never matches, so "  Local " finds an entry only if it is
-               // stored as "local".
+               // with capitals or leading spaces never matches, so "  Local " finds an entry only if it
+               // is stored as "local" (trailing blanks aside).
                if ( StringUtil.StrCmp(AV12AuthenticationType.gxTpr_Name, StringUtil.Trim( StringUtil.Lower( AV8UserAutTypeName))) == 0 )
                {
                   AV9AutType.gxTpr_Type = AV12AuthenticationType.gxTpr_Type;

@@ -214,8 +214,8 @@ namespace GeneXus.Security.API
                AV20DeviceId = AV8ClientInformation.gxTpr_Id;
                if ( ! AV53GAMGetOauthAccessToken_IN.gxTpr_Notusewebsession )
                {
-                  // A new session object is passed in to receive the web session. An empty read
-                  // leaves an empty token, which fails the reuse check below.
+                  // The web session is read into the session object that comes back through out. An
+                  // empty read leaves an empty token, which fails the reuse check below.
                   AV39SessionTmp = new SdtSessionSDT(context);
                   GXt_SdtSessionSDT1 = AV39SessionTmp;
                   new gamreadwebsessionsession(context ).execute( out  GXt_SdtSessionSDT1) ;
@@ -540,8 +540,8 @@ namespace GeneXus.Security.API
                   }
                }
             }
-            // Errors from any stage are written to the repository error log once at the end. The
-            // auth errors are included after being concatenated in the web-session paths.
+            // Errors from any stage are written to the repository error log at the end, the auth
+            // errors among them (with a web session they were also written on their own before).
             if ( AV22Errors.Count > 0 )
             {
                new gamsaverepositoryerror(context ).execute(  AV22Errors) ;

@@ -218,8 +218,7 @@ namespace GeneXus.Security.API
          AV13Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
          AV16GAMGeneralSettingSDT = new SdtGAMGeneralSettingSDT(context);
          AV12CacheConnectionCli = new SdtCacheConnectionCli(context);
-         // The connection name starts empty so the trace line prints an empty name rather than
-         // null when no branch sets it.
+         // The connection name starts empty, and stays so when no branch sets it.
          AV10GAMConnectionName = "";
          context.Gx_err = 0;
       }

@@ -17,7 +17,7 @@ namespace GeneXus.Security.API
 	/// gives error 6 and leaves the session as it was. Updatesession stores now as last access and
 	/// commits, Loaduserroles loads the user's roles in the session's repository and the
 	/// Permissiontoken that names them (as gamsessionapi does), Savewebsession keeps the session in
-	/// the web session. Ignorevalidusernamespace is not needed: no namespace
+	/// the web session. Ignorevalidusernamespace is ignored: no namespace
 	/// check is made.
 	/// </summary>
 	public class gamgetsessionfromdbandcompletews : GXProcedure

@@ -93,8 +93,8 @@ namespace GeneXus.Security.API
             AV10WebAppGUID = GXt_char1;
          }
          GXt_SdtApplicationSDT2 = AV13Application;
-         // Looked up by GUID only, with id 0 and an empty name, filling the application in place
-         // through ref.
+         // Looked up by GUID only, with id 0 and an empty client id; the application found comes
+         // back through ref.
          new gamgetcacheapplicationdata(context ).execute( AV9CacheRepository,  0,  AV10WebAppGUID, "", ref  GXt_SdtApplicationSDT2) ;
          AV13Application = GXt_SdtApplicationSDT2;
          // A blank GUID after the lookup is taken to mean the application was not found.

@@ -29,7 +29,7 @@ namespace GeneXus.Security.API
 			// caller's.
 			context = context.UtlClone();
 			this.context = context;
-			// Not main, so cleanup leaves the connections of the cloned context open.
+			// Not main, but DisconnectAtCleanup is set, so cleanup closes the cloned context's connections.
 			IsMain = false;
 		}
 

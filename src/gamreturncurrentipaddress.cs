@@ -50,7 +50,7 @@ namespace GeneXus.Security.API
 
       /// <summary>
       /// The address comes from the submitted instance's own context, and the value returned is
-      /// this instance's, which stays empty.
+      /// this instance's, which this call does not set.
       /// </summary>
       public void executeSubmit( out string aP0_GAMIPAddress )
       {

@@ -5,7 +5,7 @@ using GeneXus.Utils;
 namespace GeneXus.Security.API
 {
 	/// <summary>
-	/// Records errors as the repository's last errors, in the trace.
+	/// Writes the repository's errors to the trace.
 	/// </summary>
 	public class gamsaverepositoryerror : GXProcedure
 	{

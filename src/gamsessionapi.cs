@@ -19,7 +19,7 @@ namespace GeneXus.Security.API
 	/// that, a pending session ("T", "P", "D") carried in the ref session and the grant's previous
 	/// session (Oldaccesstoken) are ended. LOGINFAILED and OTPFAILED add one to the ref session's
 	/// failure count and store it in its row, if it has one. FINISH ends the ref session, with its
-	/// parent chain, through gamendsessionsbytoken; a session without token gives error 6. Other
+	/// parent, through gamendsessionsbytoken; a session without token gives error 6. Other
 	/// modes do nothing.
 	/// </summary>
 	public class gamsessionapi : GXProcedure

@@ -200,8 +200,8 @@ namespace GeneXus.Security.API {
 		}
 		pr_default.close(0);
 		// AV26OGUserAppCode still holds the code of the rejected row here. Setting status 'C'
-		// retires it before a replacement grant is created in the else branch below. The update is
-		// committed only by the commit near the end, which runs only on the full success path.
+		// retires it before a replacement grant is created in the else branch below. That branch
+		// calls gamcreateoauthgrantaccess on this context, and its commit also commits this update.
 		if ( AV25SetCancel )
 		{
 			/* Using cursor P00C43 */
@@ -379,9 +379,9 @@ namespace GeneXus.Security.API {
 					}
 				}
 
-				// Commit happens only when no error was recorded. This single commit also covers
-				// the earlier cancel update and the token update. isOK becomes true only here,
-				// overriding the value set in the check above.
+				// Commit happens only when no error was recorded. It covers the token update (the
+				// cancel update was committed with the new grant). isOK is set true here as well as
+				// in the check above.
 				if ( AV13Errors.Count == 0 )
 				{
 					context.CommitDataStores( "gamvalidcreategrantaccess",pr_default);

@@ -9,7 +9,7 @@ namespace GeneXus.Security.API
 	/// (trimmed, case-insensitive; a blank name means the repository's default type), returns it
 	/// with its stored name written back into the name, and says whether it was found. An unknown
 	/// name gives an empty type and false. The repository has no master-authentication repository
-	/// here, so that GUID is ""; the flag (false at the one call) is not used.
+	/// here, so that GUID is ""; the flag (false at both calls) is not used.
 	/// </summary>
 	public class gamvalidrepositoryauthenticationtype : GXProcedure
 	{

@@ -45,8 +45,8 @@ namespace GeneXus.Security.API
 			objgetuserguidloged.AV8UserGUID = "" ;
 			objgetuserguidloged.context.SetSubmitInitialConfig(context);
 			objgetuserguidloged.initialize();
-			// The job runs on a fresh instance, while the out value is read from this instance and
-			// is always the empty string. Callers cannot receive the result through this path.
+			// The job runs on a fresh instance, while the out value is read from this instance, which
+			// this call does not set. Callers cannot receive the result through this path.
 			Submit( executePrivateCatch,objgetuserguidloged);
 			aP0_UserGUID=this.AV8UserGUID;
 		}

@@ -593,8 +593,8 @@ namespace GeneXus.Security.API
 
       /// <summary>
       /// VALIDSESSIONPARENTREPOSITORY: validates the parent token in the target repository and sets
-      /// isTokenOK. If the token is missing or invalid, the connection is deleted and returnInSub
-      /// is set.
+      /// isTokenOK. If the token is missing or invalid, the connection is deleted and isTokenOK
+      /// and returnInSub stay false, so the caller continues.
       /// </summary>
       protected void S141( )
       {
@@ -716,7 +716,7 @@ namespace GeneXus.Security.API
 
       /// <summary>
       /// DELETECONNECTION: removes the cached connection from the web session and deletes the web
-      /// session and cookie. It never sets returnInSub itself, so callers set it after calling it.
+      /// session and cookie. It only resets returnInSub; S111 sets it after the call, S141 does not.
       /// </summary>
       protected void S121( )
       {

@@ -92,22 +92,11 @@ namespace GeneXus.Data.NTier
 		SmartCacheProvider SmartCacheProvider { get; }
 	}
 
-	/// <summary>Keeps the time each table was last written, for caches that depend on it.</summary>
+	/// <summary>Where procedures note that a table was written; this stand-in caches no query
+	/// results, so there is nothing to refresh.</summary>
 	public class SmartCacheProvider
 	{
-		static readonly Dictionary<string, DateTime> updated = new Dictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
-
-		public void SetUpdated(string table)
-		{
-			lock (updated)
-				updated[table] = DateTime.UtcNow;
-		}
-
-		public static DateTime LastUpdated(string table)
-		{
-			lock (updated)
-				return updated.TryGetValue(table, out DateTime when) ? when : DateTime.MinValue;
-		}
+		public void SetUpdated(string table) { }
 	}
 
 	public static class DataStoreUtil

@@ -23,4 +23,3 @@ namespace GeneXus.Web.Notifications { static class NamespaceMarker { } }
 namespace GeneXus.Web.Security { static class NamespaceMarker { } }
 namespace GeneXus.WebControls { static class NamespaceMarker { } }
 namespace GeneXus.Security.Common { static class NamespaceMarker { } }
-namespace GeneXus.Programs { static class NamespaceMarker { } }

@@ -157,7 +157,7 @@ namespace GeneXus.Utils
 		}
 	}
 
-	/// <summary>A list read 1-based, kept as a JSON array.</summary>
+	/// <summary>A list read 1-based, written to and read from JSON as an array.</summary>
 	public abstract class GxCollection<T> : IEnumerable<T>, IGxJsonCollection
 	{
 		protected readonly List<T> items = new List<T>();
