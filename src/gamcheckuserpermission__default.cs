@@ -41,7 +41,7 @@ namespace GeneXus.Security.API
             new ParDef("@AV17UserGUID",GXType.VarChar,40,0) ,
             new ParDef("@AV8Application__Id",GXType.Int64,12,0)
             } ;
-            // The third parameter name differs from the other two cursors but binds the same
+            // The third parameter carries the base application's id, compared with the same
             // application id column.
             Object[] prmP00DG3 ;
             prmP00DG3 = new Object[] {
@@ -79,8 +79,7 @@ namespace GeneXus.Security.API
       {
          switch ( cursor )
          {
-               // Cursor P00DG2 reads the permission GUID as 40 characters and the token as 254,
-               // matching the parameter sizes.
+               // Cursor P00DG2 reads the permission GUID as 40 characters and the token as 254.
                case 0 :
                   ((long[]) buf[0])[0] = rslt.getLong(1);
                   ((String[]) buf[1])[0] = rslt.getString(2, 40);
