@@ -41,7 +41,7 @@ namespace GeneXus.Security.API
 			if ( pr_default.getStatus(0) != 101 )
 			{
 				AV12Application.gxTpr_Id = P00AD2_A131AppId[0];
-				AV12Application.gxTpr_Name = StringUtil.Trim( P00AD2_A132AppName[0]);
+				AV12Application.gxTpr_Name = StringUtil.Trim( P00AD2_A310AppName[0]);
 				AV12Application.gxTpr_Guid = StringUtil.Trim( P00AD2_A133AppGUID[0]);
 				AV12Application.gxTpr_Clientid = StringUtil.Trim( P00AD2_A134AppClientId[0]);
 				AV12Application.gxTpr_Clientrevoked = P00AD2_A135AppClientRevoked[0];
@@ -77,7 +77,7 @@ namespace GeneXus.Security.API
 		{
 			AV12Application = new SdtApplicationSDT(context);
 			P00AD2_A131AppId = new long[1] ;
-			P00AD2_A132AppName = new string[] {""} ;
+			P00AD2_A310AppName = new string[] {""} ;
 			P00AD2_A133AppGUID = new string[] {""} ;
 			P00AD2_A134AppClientId = new string[] {""} ;
 			P00AD2_A135AppClientRevoked = new DateTime[] {DateTime.MinValue} ;
@@ -98,7 +98,7 @@ namespace GeneXus.Security.API
 			pr_default = new DataStoreProvider(context, new gamgetcacheapplicationdata__default(),
 				new Object[][] {
 					new Object[] {
-					P00AD2_A131AppId, P00AD2_A132AppName, P00AD2_A133AppGUID, P00AD2_A134AppClientId, P00AD2_A135AppClientRevoked, P00AD2_A136AppBaseId, P00AD2_A137AppAccessRequiresPermission, P00AD2_A138AppClientAccessUniqueByUser, P00AD2_A139AppSsoRestEnable, P00AD2_A140AppSsoRestMode,
+					P00AD2_A131AppId, P00AD2_A310AppName, P00AD2_A133AppGUID, P00AD2_A134AppClientId, P00AD2_A135AppClientRevoked, P00AD2_A136AppBaseId, P00AD2_A137AppAccessRequiresPermission, P00AD2_A138AppClientAccessUniqueByUser, P00AD2_A139AppSsoRestEnable, P00AD2_A140AppSsoRestMode,
 					P00AD2_A141AppStsProtocolEnable, P00AD2_A142AppStsMode, P00AD2_A143AppStsAuthorizationUserGUID, P00AD2_A144AppIsAuthorizationDelegated, P00AD2_A145AppDelegateAuthVersion, P00AD2_A146AppDelegateAuthPackage, P00AD2_A147AppDelegateAuthClassName, P00AD2_A148AppDelegateAuthFileName, P00AD2_A149AppDelegateAuthMethod
 					}
 				}
@@ -111,7 +111,7 @@ namespace GeneXus.Security.API
 		private string AV11ClientId ;
 		private IDataStoreProvider pr_default ;
 		private long[] P00AD2_A131AppId ;
-		private string[] P00AD2_A132AppName ;
+		private string[] P00AD2_A310AppName ;
 		private string[] P00AD2_A133AppGUID ;
 		private string[] P00AD2_A134AppClientId ;
 		private DateTime[] P00AD2_A135AppClientRevoked ;

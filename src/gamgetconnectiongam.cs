@@ -45,7 +45,7 @@ namespace GeneXus.Security.API
 				if ( pr_default.getStatus(0) != 101 )
 				{
 					AV11ConnectionCli.gxTpr_Name = StringUtil.Trim( P00CG2_A30ConName[0]);
-					AV11ConnectionCli.gxTpr_Repository = StringUtil.Trim( P00CG2_A3RepGUID[0]);
+					AV11ConnectionCli.gxTpr_Repository = StringUtil.Trim( P00CG2_A285RepGUID[0]);
 				}
 				pr_default.close(0);
 			}
@@ -73,11 +73,11 @@ namespace GeneXus.Security.API
 			AV11ConnectionCli = new SdtCacheConnectionCli(context);
 			AV12Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
 			P00CG2_A30ConName = new string[] {""} ;
-			P00CG2_A3RepGUID = new string[] {""} ;
+			P00CG2_A285RepGUID = new string[] {""} ;
 			pr_default = new DataStoreProvider(context, new gamgetconnectiongam__default(),
 				new Object[][] {
 					new Object[] {
-					P00CG2_A30ConName, P00CG2_A3RepGUID
+					P00CG2_A30ConName, P00CG2_A285RepGUID
 					}
 				}
 			);
@@ -89,7 +89,7 @@ namespace GeneXus.Security.API
 		private bool AV10SaveWebSession ;
 		private IDataStoreProvider pr_default ;
 		private string[] P00CG2_A30ConName ;
-		private string[] P00CG2_A3RepGUID ;
+		private string[] P00CG2_A285RepGUID ;
 		private SdtCacheConnectionCli AV11ConnectionCli ;
 		private GXBaseCollection<SdtErrorSDT> AV12Errors ;
 		private SdtErrorSDT AV13Error ;

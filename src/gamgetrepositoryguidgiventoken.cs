@@ -42,7 +42,7 @@ namespace GeneXus.Security.API
 				pr_default.execute(0, new Object[] {StringUtil.Trim( AV8Token)});
 				if ( pr_default.getStatus(0) != 101 )
 				{
-					AV9RepGUID = StringUtil.Trim( P00RG2_A3RepGUID[0]);
+					AV9RepGUID = StringUtil.Trim( P00RG2_A285RepGUID[0]);
 				}
 				pr_default.close(0);
 			}
@@ -57,11 +57,11 @@ namespace GeneXus.Security.API
 		public override void initialize( )
 		{
 			AV9RepGUID = "";
-			P00RG2_A3RepGUID = new string[] {""} ;
+			P00RG2_A285RepGUID = new string[] {""} ;
 			pr_default = new DataStoreProvider(context, new gamgetrepositoryguidgiventoken__default(),
 				new Object[][] {
 					new Object[] {
-					P00RG2_A3RepGUID
+					P00RG2_A285RepGUID
 					}
 				}
 			);
@@ -72,7 +72,7 @@ namespace GeneXus.Security.API
 		private string AV9RepGUID ;
 		private string aP1_RepGUID ;
 		private IDataStoreProvider pr_default ;
-		private string[] P00RG2_A3RepGUID ;
+		private string[] P00RG2_A285RepGUID ;
 	}
 
 	public class gamgetrepositoryguidgiventoken__default : DataStoreHelperBase, IDataStoreHelper

@@ -73,7 +73,7 @@ namespace GeneXus.Security.API
 				cleanup();
 				return;
 			}
-			if ( AV10Valid.gxTpr_Uservalid && ! P00GS2_A290UserIsActive[0] )
+			if ( AV10Valid.gxTpr_Uservalid && ! P00GS2_A299UserIsActive[0] )
 			{
 				AddError( 12);
 				cleanup();
@@ -90,30 +90,30 @@ namespace GeneXus.Security.API
 			AV12Session.gxTpr_Externalexpires = StringUtil.Trim( P00GS2_A282SesExtExpires[0]);
 			AV12Session.gxTpr_Externalrefreshtoken = StringUtil.Trim( P00GS2_A283SesExtRefreshToken[0]);
 			AV12Session.gxTpr_Scope = P00GS2_A284SesScope[0];
-			AV12Session.gxTpr_Isanonymous = P00GS2_A285SesIsAnonymous[0];
-			AV12Session.gxTpr_Date = P00GS2_A294SesStartDate[0];
+			AV12Session.gxTpr_Isanonymous = P00GS2_A84SesIsAnonymous[0];
+			AV12Session.gxTpr_Date = P00GS2_A88SesStartDate[0];
 			AV12Session.gxTpr_Lastaccess = P00GS2_A280SesLastAccess[0];
-			AV12Session.gxTpr_Authenticationtype = StringUtil.Trim( P00GS2_A286SesAutType[0]);
-			AV12Session.gxTpr_Authenticationtypename = StringUtil.Trim( P00GS2_A287SesAutTypeName[0]);
+			AV12Session.gxTpr_Authenticationtype = StringUtil.Trim( P00GS2_A85SesAutType[0]);
+			AV12Session.gxTpr_Authenticationtypename = StringUtil.Trim( P00GS2_A86SesAutTypeName[0]);
 			AV12Session.gxTpr_Isended = false;
 			AV12Session.gxTpr_Sessionindb = true;
 			AV12Session.gxTpr_Securitypolicy.gxTpr_Id = P00GS2_A150SecPolId[0];
 			AV12Session.gxTpr_Securitypolicy.gxTpr_Oauthtokenexpire = P00GS2_A151SecPolOauthTokenExpire[0];
 			AV12Session.gxTpr_Securitypolicy.gxTpr_Oauthaccesscodeexpire = P00GS2_A152SecPolOauthAccessCodeExpire[0];
 			AV11User = new SdtUserSDT(context);
-			AV11User.gxTpr_Guid = StringUtil.Trim( P00GS2_A288UserGUID[0]);
-			AV11User.gxTpr_Name = StringUtil.Trim( P00GS2_A289UserData[0][0]);
-			AV11User.gxTpr_Login = StringUtil.Trim( P00GS2_A289UserData[1][0]);
-			AV11User.gxTpr_Namespace = StringUtil.Trim( P00GS2_A289UserData[2][0]);
-			AV11User.gxTpr_Authenticationtypename = StringUtil.Trim( P00GS2_A289UserData[3][0]);
-			AV11User.gxTpr_Email = StringUtil.Trim( P00GS2_A289UserData[4][0]);
-			AV11User.gxTpr_Firstname = StringUtil.Trim( P00GS2_A289UserData[5][0]);
-			AV11User.gxTpr_Lastname = StringUtil.Trim( P00GS2_A289UserData[6][0]);
-			AV11User.gxTpr_Isautoregistereduser = P00GS2_A291UserIsAutoRegistered[0];
-			AV11User.gxTpr_Enabletwofactorauthentication = P00GS2_A292UserEnableTwoFactor[0];
+			AV11User.gxTpr_Guid = StringUtil.Trim( P00GS2_A286UserGUID[0]);
+			AV11User.gxTpr_Name = StringUtil.Trim( P00GS2_UserData[0][0]);
+			AV11User.gxTpr_Login = StringUtil.Trim( P00GS2_UserData[1][0]);
+			AV11User.gxTpr_Namespace = StringUtil.Trim( P00GS2_UserData[2][0]);
+			AV11User.gxTpr_Authenticationtypename = StringUtil.Trim( P00GS2_UserData[3][0]);
+			AV11User.gxTpr_Email = StringUtil.Trim( P00GS2_UserData[4][0]);
+			AV11User.gxTpr_Firstname = StringUtil.Trim( P00GS2_UserData[5][0]);
+			AV11User.gxTpr_Lastname = StringUtil.Trim( P00GS2_UserData[6][0]);
+			AV11User.gxTpr_Isautoregistereduser = P00GS2_A297UserIsAutoRegistered[0];
+			AV11User.gxTpr_Enabletwofactorauthentication = P00GS2_A298UserEnableTwoFactor[0];
 			AV12Session.gxTpr_User = AV11User;
 			AV13Output.gxTpr_Repositoryid = P00GS2_A1RepId[0];
-			AV13Output.gxTpr_Applicationdata = P00GS2_A293SesAppData[0];
+			AV13Output.gxTpr_Applicationdata = P00GS2_A87SesAppData[0];
 			if ( AV10Valid.gxTpr_Updatesession )
 			{
 				/* Using cursor P00GS4 */
@@ -130,7 +130,7 @@ namespace GeneXus.Security.API
 				while ( (pr_default.getStatus(3) != 101) )
 				{
 					AV20Role = new SdtSessionRoleSDT(context);
-					AV20Role.gxTpr_Id = P00GS5_A4RoleId[0];
+					AV20Role.gxTpr_Id = P00GS5_A2RoleId[0];
 					AV12Session.gxTpr_Roles.Add(AV20Role, 0);
 					AV12Session.gxTpr_Permissiontoken += StringUtil.Trim( StringUtil.Str( (decimal)(AV20Role.gxTpr_Id), 12, 0))+";";
 					pr_default.readNext(3);
@@ -166,7 +166,7 @@ namespace GeneXus.Security.API
 			P00GS2_A276SesToken = new string[] {""} ;
 			P00GS2_A82SesSts = new string[] {""} ;
 			P00GS2_A83SesType = new short[1] ;
-			P00GS2_A288UserGUID = new string[] {""} ;
+			P00GS2_A286UserGUID = new string[] {""} ;
 			P00GS2_A131AppId = new long[1] ;
 			P00GS2_A277SesParentToken = new string[] {""} ;
 			P00GS2_A278SesRefreshToken = new string[] {""} ;
@@ -175,29 +175,29 @@ namespace GeneXus.Security.API
 			P00GS2_A282SesExtExpires = new string[] {""} ;
 			P00GS2_A283SesExtRefreshToken = new string[] {""} ;
 			P00GS2_A284SesScope = new string[] {""} ;
-			P00GS2_A285SesIsAnonymous = new bool[1] ;
-			P00GS2_A294SesStartDate = new DateTime[] {DateTime.MinValue} ;
+			P00GS2_A84SesIsAnonymous = new bool[1] ;
+			P00GS2_A88SesStartDate = new DateTime[] {DateTime.MinValue} ;
 			P00GS2_A280SesLastAccess = new DateTime[] {DateTime.MinValue} ;
-			P00GS2_A286SesAutType = new string[] {""} ;
-			P00GS2_A287SesAutTypeName = new string[] {""} ;
-			P00GS2_A293SesAppData = new string[] {""} ;
+			P00GS2_A85SesAutType = new string[] {""} ;
+			P00GS2_A86SesAutTypeName = new string[] {""} ;
+			P00GS2_A87SesAppData = new string[] {""} ;
 			P00GS2_A150SecPolId = new int[1] ;
 			P00GS2_A151SecPolOauthTokenExpire = new int[1] ;
 			P00GS2_A152SecPolOauthAccessCodeExpire = new int[1] ;
-			P00GS2_A289UserData = new string[7][] ;
+			P00GS2_UserData = new string[7][] ;
 			for ( int i = 0 ; i < 7 ; i++ )
 			{
-				P00GS2_A289UserData[i] = new string[] {""} ;
+				P00GS2_UserData[i] = new string[] {""} ;
 			}
-			P00GS2_A290UserIsActive = new bool[1] ;
-			P00GS2_A291UserIsAutoRegistered = new bool[1] ;
-			P00GS2_A292UserEnableTwoFactor = new bool[1] ;
-			P00GS5_A4RoleId = new long[1] ;
+			P00GS2_A299UserIsActive = new bool[1] ;
+			P00GS2_A297UserIsAutoRegistered = new bool[1] ;
+			P00GS2_A298UserEnableTwoFactor = new bool[1] ;
+			P00GS5_A2RoleId = new long[1] ;
 			Object[] bufP00GS2 = new Object[] {
-			P00GS2_A1RepId, P00GS2_A276SesToken, P00GS2_A82SesSts, P00GS2_A83SesType, P00GS2_A288UserGUID, P00GS2_A131AppId, P00GS2_A277SesParentToken, P00GS2_A278SesRefreshToken, P00GS2_A279SesSsoRestToken, P00GS2_A281SesExtToken,
-			P00GS2_A282SesExtExpires, P00GS2_A283SesExtRefreshToken, P00GS2_A284SesScope, P00GS2_A285SesIsAnonymous, P00GS2_A294SesStartDate, P00GS2_A280SesLastAccess, P00GS2_A286SesAutType, P00GS2_A287SesAutTypeName, P00GS2_A293SesAppData, P00GS2_A150SecPolId,
-			P00GS2_A151SecPolOauthTokenExpire, P00GS2_A152SecPolOauthAccessCodeExpire, P00GS2_A289UserData[0], P00GS2_A289UserData[1], P00GS2_A289UserData[2], P00GS2_A289UserData[3], P00GS2_A289UserData[4], P00GS2_A289UserData[5], P00GS2_A289UserData[6], P00GS2_A290UserIsActive,
-			P00GS2_A291UserIsAutoRegistered, P00GS2_A292UserEnableTwoFactor
+			P00GS2_A1RepId, P00GS2_A276SesToken, P00GS2_A82SesSts, P00GS2_A83SesType, P00GS2_A286UserGUID, P00GS2_A131AppId, P00GS2_A277SesParentToken, P00GS2_A278SesRefreshToken, P00GS2_A279SesSsoRestToken, P00GS2_A281SesExtToken,
+			P00GS2_A282SesExtExpires, P00GS2_A283SesExtRefreshToken, P00GS2_A284SesScope, P00GS2_A84SesIsAnonymous, P00GS2_A88SesStartDate, P00GS2_A280SesLastAccess, P00GS2_A85SesAutType, P00GS2_A86SesAutTypeName, P00GS2_A87SesAppData, P00GS2_A150SecPolId,
+			P00GS2_A151SecPolOauthTokenExpire, P00GS2_A152SecPolOauthAccessCodeExpire, P00GS2_UserData[0], P00GS2_UserData[1], P00GS2_UserData[2], P00GS2_UserData[3], P00GS2_UserData[4], P00GS2_UserData[5], P00GS2_UserData[6], P00GS2_A299UserIsActive,
+			P00GS2_A297UserIsAutoRegistered, P00GS2_A298UserEnableTwoFactor
 			};
 			pr_default = new DataStoreProvider(context, new gamgetsessionfromdbandcompletews__default(),
 				new Object[][] {
@@ -206,7 +206,7 @@ namespace GeneXus.Security.API
 					, new Object[] {
 					}
 					, new Object[] {
-					P00GS5_A4RoleId
+					P00GS5_A2RoleId
 					}
 				}
 			);
@@ -222,7 +222,7 @@ namespace GeneXus.Security.API
 		private string[] P00GS2_A276SesToken ;
 		private string[] P00GS2_A82SesSts ;
 		private short[] P00GS2_A83SesType ;
-		private string[] P00GS2_A288UserGUID ;
+		private string[] P00GS2_A286UserGUID ;
 		private long[] P00GS2_A131AppId ;
 		private string[] P00GS2_A277SesParentToken ;
 		private string[] P00GS2_A278SesRefreshToken ;
@@ -231,20 +231,20 @@ namespace GeneXus.Security.API
 		private string[] P00GS2_A282SesExtExpires ;
 		private string[] P00GS2_A283SesExtRefreshToken ;
 		private string[] P00GS2_A284SesScope ;
-		private bool[] P00GS2_A285SesIsAnonymous ;
-		private DateTime[] P00GS2_A294SesStartDate ;
+		private bool[] P00GS2_A84SesIsAnonymous ;
+		private DateTime[] P00GS2_A88SesStartDate ;
 		private DateTime[] P00GS2_A280SesLastAccess ;
-		private string[] P00GS2_A286SesAutType ;
-		private string[] P00GS2_A287SesAutTypeName ;
-		private string[] P00GS2_A293SesAppData ;
+		private string[] P00GS2_A85SesAutType ;
+		private string[] P00GS2_A86SesAutTypeName ;
+		private string[] P00GS2_A87SesAppData ;
 		private int[] P00GS2_A150SecPolId ;
 		private int[] P00GS2_A151SecPolOauthTokenExpire ;
 		private int[] P00GS2_A152SecPolOauthAccessCodeExpire ;
-		private string[][] P00GS2_A289UserData ;
-		private bool[] P00GS2_A290UserIsActive ;
-		private bool[] P00GS2_A291UserIsAutoRegistered ;
-		private bool[] P00GS2_A292UserEnableTwoFactor ;
-		private long[] P00GS5_A4RoleId ;
+		private string[][] P00GS2_UserData ;
+		private bool[] P00GS2_A299UserIsActive ;
+		private bool[] P00GS2_A297UserIsAutoRegistered ;
+		private bool[] P00GS2_A298UserEnableTwoFactor ;
+		private long[] P00GS5_A2RoleId ;
 		private SdtCacheRepository AV8CacheRepository ;
 		private SdtGAMGetSessionFromDBForeach_SDT AV9Foreach ;
 		private SdtGAMGetSessionFromDBValid_SDT AV10Valid ;

@@ -49,7 +49,7 @@ namespace GeneXus.Security.API
 				return;
 			}
 			AV10CacheRepository.gxTpr_Id = P00LR2_A1RepId[0];
-			AV10CacheRepository.gxTpr_Guid = StringUtil.Trim( P00LR2_A3RepGUID[0]);
+			AV10CacheRepository.gxTpr_Guid = StringUtil.Trim( P00LR2_A285RepGUID[0]);
 			AV10CacheRepository.gxTpr_Namespace = StringUtil.Trim( P00LR2_A4RepNamespace[0]);
 			AV10CacheRepository.gxTpr_Key = StringUtil.Trim( P00LR2_A5RepKey[0]);
 			AV10CacheRepository.gxTpr_Allowoauthaccess = P00LR2_A6RepAllowOauthAccess[0];
@@ -120,7 +120,7 @@ namespace GeneXus.Security.API
 			AV10CacheRepository = new SdtCacheRepository(context);
 			AV11Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
 			P00LR2_A1RepId = new int[1] ;
-			P00LR2_A3RepGUID = new string[] {""} ;
+			P00LR2_A285RepGUID = new string[] {""} ;
 			P00LR2_A4RepNamespace = new string[] {""} ;
 			P00LR2_A5RepKey = new string[] {""} ;
 			P00LR2_A6RepAllowOauthAccess = new bool[1] ;
@@ -148,7 +148,7 @@ namespace GeneXus.Security.API
 			P00LR3_A27AutTypeSamlSingleLogoutEndpoint = new string[] {""} ;
 			P00LR4_A30ConName = new string[] {""} ;
 			Object[] buffers0 = new Object[] {
-			P00LR2_A1RepId, P00LR2_A3RepGUID, P00LR2_A4RepNamespace, P00LR2_A5RepKey, P00LR2_A6RepAllowOauthAccess, P00LR2_A7RepDefaultAutTypeName, P00LR2_A8RepAnonymousUserGUID, P00LR2_A9RepGiveAnonymousSession, P00LR2_A10RepGenerateSessionStatistics, P00LR2_A11RepDefaultRoleId,
+			P00LR2_A1RepId, P00LR2_A285RepGUID, P00LR2_A4RepNamespace, P00LR2_A5RepKey, P00LR2_A6RepAllowOauthAccess, P00LR2_A7RepDefaultAutTypeName, P00LR2_A8RepAnonymousUserGUID, P00LR2_A9RepGiveAnonymousSession, P00LR2_A10RepGenerateSessionStatistics, P00LR2_A11RepDefaultRoleId,
 			P00LR2_A12RepUserRememberMeType, P00LR2_A13RepUserRememberMeTimeout, P00LR2_A14RepUseExternalTokenInMobileApps, P00LR2_A15RepEnableTracing, P00LR2_A16RepRequired[0], P00LR2_A16RepRequired[1], P00LR2_A16RepRequired[2], P00LR2_A16RepRequired[3], P00LR2_A16RepRequired[4], P00LR2_A16RepRequired[5],
 			P00LR2_A16RepRequired[6], P00LR2_A16RepRequired[7], P00LR2_A16RepRequired[8], P00LR2_A16RepRequired[9], P00LR2_A16RepRequired[10], P00LR2_A16RepRequired[11], P00LR2_A16RepRequired[12]
 			};
@@ -170,7 +170,7 @@ namespace GeneXus.Security.API
 		private bool AV9SaveCache ;
 		private IDataStoreProvider pr_default ;
 		private int[] P00LR2_A1RepId ;
-		private string[] P00LR2_A3RepGUID ;
+		private string[] P00LR2_A285RepGUID ;
 		private string[] P00LR2_A4RepNamespace ;
 		private string[] P00LR2_A5RepKey ;
 		private bool[] P00LR2_A6RepAllowOauthAccess ;

@@ -40,7 +40,7 @@ namespace GeneXus.Security.API
 			{
 				AV12Role = new SdtRoleSDT(context);
 				AV12Role.gxTpr_Id = P00DR2_A2RoleId[0];
-				AV12Role.gxTpr_Name = StringUtil.Trim( P00DR2_A3RoleName[0]);
+				AV12Role.gxTpr_Name = StringUtil.Trim( P00DR2_A17RoleName[0]);
 				AV10Roles.Add(AV12Role, 0);
 			}
 			pr_default.close(0);
@@ -57,11 +57,11 @@ namespace GeneXus.Security.API
 			AV10Roles = new GXBaseCollection<SdtRoleSDT>( context, "RoleSDT", "");
 			AV11Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
 			P00DR2_A2RoleId = new long[1] ;
-			P00DR2_A3RoleName = new string[] {""} ;
+			P00DR2_A17RoleName = new string[] {""} ;
 			pr_default = new DataStoreProvider(context, new gamreturndefaultrepositoryroles__default(),
 				new Object[][] {
 					new Object[] {
-					P00DR2_A2RoleId, P00DR2_A3RoleName
+					P00DR2_A2RoleId, P00DR2_A17RoleName
 					}
 				}
 			);
@@ -72,7 +72,7 @@ namespace GeneXus.Security.API
 		private long AV9DefaultRoleId ;
 		private IDataStoreProvider pr_default ;
 		private long[] P00DR2_A2RoleId ;
-		private string[] P00DR2_A3RoleName ;
+		private string[] P00DR2_A17RoleName ;
 		private SdtRoleSDT AV12Role ;
 		private GXBaseCollection<SdtRoleSDT> AV10Roles ;
 		private GXBaseCollection<SdtErrorSDT> AV11Errors ;

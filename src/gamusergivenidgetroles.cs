@@ -41,7 +41,7 @@ namespace GeneXus.Security.API
 			{
 				AV12Role = new SdtRoleSDT(context);
 				AV12Role.gxTpr_Id = P00UR2_A2RoleId[0];
-				AV12Role.gxTpr_Name = StringUtil.Trim( P00UR2_A3RoleName[0]);
+				AV12Role.gxTpr_Name = StringUtil.Trim( P00UR2_A17RoleName[0]);
 				AV10Roles.Add(AV12Role, 0);
 				pr_default.readNext(0);
 			}
@@ -59,11 +59,11 @@ namespace GeneXus.Security.API
 			AV10Roles = new GXBaseCollection<SdtRoleSDT>( context, "RoleSDT", "");
 			AV11Errors = new GXBaseCollection<SdtErrorSDT>( context, "ErrorSDT", "genexus.security");
 			P00UR2_A2RoleId = new long[1] ;
-			P00UR2_A3RoleName = new string[] {""} ;
+			P00UR2_A17RoleName = new string[] {""} ;
 			pr_default = new DataStoreProvider(context, new gamusergivenidgetroles__default(),
 				new Object[][] {
 					new Object[] {
-					P00UR2_A2RoleId, P00UR2_A3RoleName
+					P00UR2_A2RoleId, P00UR2_A17RoleName
 					}
 				}
 			);
@@ -75,7 +75,7 @@ namespace GeneXus.Security.API
 		private IDataStoreProvider pr_default ;
 		private IDataStoreProvider pr_gam ;
 		private long[] P00UR2_A2RoleId ;
-		private string[] P00UR2_A3RoleName ;
+		private string[] P00UR2_A17RoleName ;
 		private SdtRoleSDT AV12Role ;
 		private SdtCacheRepository AV8CacheRepository ;
 		private GXBaseCollection<SdtRoleSDT> AV10Roles ;
